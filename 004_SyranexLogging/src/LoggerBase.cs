@@ -250,13 +250,13 @@ namespace Syranex.Logging
         /// Disabled levels return before WriteInternal, so subclasses only see messages they
         /// accept.
         /// </summary>
-        private void Write(LogLevel level, object message, Exception ex = null)
+        private void Write(LogLevel level, object message, Exception exception = null)
         {
             // The check comes first so that a message object passed in is never touched when its
             // level is off.
             if(!IsEnabled(level))
                 return;
-            WriteInternal(level, message, ex);
+            WriteInternal(level, message, exception);
         }
 
         /// <summary>
