@@ -22,6 +22,13 @@ namespace MelroRia.Presentation.Controls.ImageButton
         public static readonly DependencyProperty IconProperty =
            DependencyProperty.Register("Icon", typeof(String), typeof(ImageButton));
 
+        static ImageButton()
+        {
+            // The look comes from the default style keyed by this type in Themes/Generic.xaml.
+            DefaultStyleKeyProperty.OverrideMetadata(typeof(ImageButton),
+                new FrameworkPropertyMetadata(typeof(ImageButton)));
+        }
+
         public ImageButton()
         {
             InitializeComponent();
