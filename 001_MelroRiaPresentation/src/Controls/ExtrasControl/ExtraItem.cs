@@ -88,7 +88,7 @@ namespace MelroRia.Presentation.Controls.ExtrasControl
 		private void RequestInstallCommandExecute()
 		{
 			// Opens the vendor site in the default browser. ItemState does not change here.
-			Process.Start("http://www.labelvendor.example/");
+			Process.Start(new ProcessStartInfo("http://www.labelvendor.example/") { UseShellExecute = true });
 		}
 	}
 }

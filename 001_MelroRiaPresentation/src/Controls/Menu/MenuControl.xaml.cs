@@ -425,7 +425,8 @@ namespace MelroRia.Presentation.Controls.Menu
 						{
 							StartInfo =
 							    {
-							        FileName = HelpFilePath
+							        FileName = HelpFilePath,
+							        UseShellExecute = true
 							    }
 						};
 						HelpProcess.Exited += new EventHandler(helpProcess_Exited);
