@@ -1,0 +1,38 @@
+// Stand-in (stubs/): the lock command of the stand-in for the reader vendor's ASCII-protocol SDK: permalocks a
+// bank of every tag in the simulated reader's file and saves the file.
+namespace TechnologySolutions.Rfid.AsciiProtocol.Commands
+{
+    using System.Collections.Generic;
+
+    /// <summary>
+    /// Permalocks a bank of the transponders in the field.
+    /// </summary>
+    public class LockCommand : AsciiCommandBase
+    {
+        /// <summary>
+        /// Gets or sets the output power in dBm, 10 to 29; null leaves the reader's own.
+        /// </summary>
+        public int? OutputPower { get; set; }
+
+        /// <summary>
+        /// Gets or sets the bank to permalock. With no select data every transponder in the field is locked.
+        /// </summary>
+        public Databank SelectBank { get; set; }
+
+        internal override void Execute(ReaderFile reader, List<string> reply)
+        {
+            if (OutputPower < 10 || OutputPower > 29)
+            {
+                reply.Add("ER: output power out of range");
+                return;
+            }
+
+            ForEachTag(reader.Tags, reply, tag =>
+            {
+                tag.PermaLocked.Add(SelectBank);
+                reader.Save(tag);
+                return null;
+            });
+        }
+    }
+}
