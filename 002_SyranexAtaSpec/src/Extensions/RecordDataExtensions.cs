@@ -20,9 +20,9 @@ namespace Syranex.Ata.Spec.Extensions
 			var teiString = record.Content.AsTeiString();
 			var teiSize = teiString.Length;
 
-			if (record.Descriptor.TextEncoding == RecordDescriptor.TEXT_ENCODING_BASE64)
+			if (record.Descriptor.TextEncoding == TextEncodingType.Ascii6Bit)
 			{
-				// See note in RecordDescriptor regarding the weirdness with the Base64 encoding choice
+				// Six-bit text packs four characters into three bytes
 				teiSize = (int) Math.Ceiling(teiSize * .75);
 			}
 

@@ -92,8 +92,7 @@ namespace Syranex.Ata.Spec.Model
             {
                 var dt = DateTime.Now;
 
-                // Formats with the current culture while parsing uses the invariant one.
-                var strDt = dt.ToString(format);
+                var strDt = dt.ToString(format, CultureInfo.InvariantCulture);
 
                 var parsedDt = DateTime.ParseExact(strDt, format, CultureInfo.InvariantCulture);
                 return true;

@@ -73,7 +73,7 @@ namespace Syranex.Ata.Spec.Operations
 			// that address.
 			this.UpdateRecordAddress(tagData, blockSize, recordIndex);
 
-			var cache = tagData.GetObjectPositions(blockSize).ToDictionary(x => x.Key, x => new WrittenObject
+			var cache = TagMath.GetObjectPositions(tagData, blockSize).ToDictionary(x => x.Key, x => new WrittenObject
 														{
 															Position = x.Value,
 														});

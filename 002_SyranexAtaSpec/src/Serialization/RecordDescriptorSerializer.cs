@@ -149,7 +149,7 @@ namespace Syranex.Ata.Spec.Serialization
         {
             // The address is read from offset 0 as either 4 bytes or 2 bytes, matching the size
             // written by SerializeRecordAddress.
-            return usesLongPointers ? data.ParseInt32() : data.ParseUInt16();
+            return usesLongPointers ? data.ParseInt32(0) : data.ParseUInt16(0);
         }
     }
 }

@@ -19,8 +19,9 @@ namespace Syranex.Ata.Spec.Utilities
                 return recordSize * numRecords;
             }
             numRecords = numRecords - 3;
-            var firstRecords = recordSize * 3;
-            // If 3*recordSize is already a multiple of blockSize, a whole extra block is added.
+            // Padded from the start of the block the descriptors begin in (blockOffset words into it).
+            var firstRecords = recordSize * 3 + blockOffset;
+            // If the end is already on a block boundary, a whole extra block is added.
             firstRecords += blockSize - firstRecords % blockSize;
             var paddingBetween = blockSize - recordSize % blockSize;
             firstRecords += numRecords * recordSize;
@@ -39,7 +40,7 @@ namespace Syranex.Ata.Spec.Utilities
                 return recordIndex * recordSize;
             }
             recordIndex = recordIndex - 3;
-            var firstSet = 3 * recordSize;
+            var firstSet = 3 * recordSize + blockOffset;
             firstSet = firstSet + blockSize - firstSet % blockSize;
             var paddingBetween = recordSize + blockSize - recordSize % blockSize;
             firstSet = firstSet + recordIndex * paddingBetween;

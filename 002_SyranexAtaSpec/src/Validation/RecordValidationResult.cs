@@ -25,6 +25,14 @@ namespace Syranex.Ata.Spec.Validation
             _constraintResults = results?.Where(r => r.HasErrors)?.ToList() ?? new List<RecordValidation>();
         }
 
+        /// <summary>
+        /// A record-wide error, held by one entry with an empty TEI.
+        /// </summary>
+        public RecordValidationResult(RecordData record, string error)
+            : this(record, new[] { new RecordValidation(record, new[] { new RecordEntry(string.Empty, string.Empty) }, error) })
+        {
+        }
+
         public RecordData Record { get; }
         public RecordType RecordType => Record?.Type ?? RecordType.Unknown;
 

@@ -5,7 +5,7 @@ using Syranex.Ata.Spec.Validation;
 using Syranex.Ata.Spec.Validation.RecordRules;
 using Syranex.Ata.Spec.Validation.TagRules;
 using Syranex.Ata.Spec.Validation.TeiRules;
-using Syranex.Ata.Spec.Xml;
+using EmbeddedCategoryGroupRules = Syranex.Ata.Spec.Xml.EmbeddedCategoryGroupRules;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -41,7 +41,7 @@ namespace Syranex.Ata.Spec.Validation.RecordRules
         {
             // Character set is enforced only for Ascii6 records; any other encoding passes this
             // step.
-            if (recordData.Descriptor.TextEncoding != TextEncoding.Ascii6)
+            if (recordData.Descriptor.TextEncoding != TextEncodingType.Ascii6Bit)
             {
                 error = null;
                 return true;

@@ -51,9 +51,9 @@ namespace Syranex.Ata.Spec.Validation.TagRules
         public CurrentDataContentRule(Tag tagSpec)
         {
             _tagSpec = tagSpec ?? throw new System.ArgumentNullException(nameof(tagSpec));
-            // Applies only to tags whose format is NotSet; any other format is rejected when the
+            // Applies only to tags whose format is MultiRecord; any other format is rejected when the
             // rule is built.
-            if (_tagSpec.Format != TagFormatType.NotSet)
+            if (_tagSpec.Format != TagFormatType.MultiRecord)
                 throw new System.ArgumentException(
                     $"Can't apply {nameof(CurrentDataContentRule)} " +
                     $"to a tag of type {tagSpec.Format}", nameof(tagSpec));

@@ -19,7 +19,7 @@ namespace Syranex.Ata.Spec.Validation.TagRules
 
             // Check the TOC for the single record CRC flag first.
             if (tagData.TableOfContents.TagFormat == TagFormatType.DualRecord ||
-                tagData.TableOfContents.TagFormat == TagFormatType.NotSet)
+                tagData.TableOfContents.TagFormat == TagFormatType.MultiRecord)
                 return result;
             if (tagData.TableOfContents.IsCrcWritten)
                 return result;

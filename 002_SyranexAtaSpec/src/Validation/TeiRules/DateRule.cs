@@ -38,7 +38,7 @@ namespace Syranex.Ata.Spec.Validation.TeiRules
         {
             try
             {
-                DateTime.ParseExact(DateTime.Now.ToString(format), format, CultureInfo.InvariantCulture);
+                DateTime.ParseExact(DateTime.Now.ToString(format, CultureInfo.InvariantCulture), format, CultureInfo.InvariantCulture);
                 return true;
             }
             catch
