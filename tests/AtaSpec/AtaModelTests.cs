@@ -53,6 +53,26 @@ namespace Syranex.Tests.AtaSpec
 
             Assert.True(result.HasErrors);
             Assert.Contains("Required TEI [DMF] is not present in the Birth record.", result.RecordValidationResults.SelectMany(r => r.GetErrors()));
+
+            tag.Records.Add(new RecordData { Type = RecordType.Lifecycle });
+            Assert.Equal("Record type Lifecycle doesn't exist in spec.", spec.Validate(tag).RecordValidationResults.Last(r => r.HasErrors).GetErrors().Single());
+        }
+
+        [Theory]
+        [InlineData("WGT 12", "If TEI WGT is present, then TEI UNT must not be absent.")]
+        [InlineData("UNT KG", "If TEI UNT is present, then TEI WGT must not be absent.")]
+        [InlineData("SPL 0A1B2", "Only one of MFR or SPL may be present, not both.")]
+        [InlineData("UCN 1234", "Only ONE of the Serial Number (SN), Serial Range (SER), or Unique Container Number (UCN) can be present.")]
+        [InlineData("PDT LIFE VEST WITH POUCH AND LIGHT, ORANGE", "TEI is too long with a total of 38 characters. Maximum allowed is 32.")]
+        [InlineData("DMF 2024-01-31", "value is in an invalid date format. Expected yyyyMMdd")]
+        [InlineData("PNR abc", "Invalid couplet encoding. Three hex characters were encountered without an asterisk.")]
+        public void BirthRecordRulesReportTheirResourceText(string extraEntry, string message)
+        {
+            var spec = LoadShippedModel().AtaSpecs["Ata2016"];
+            var tag = TagBytesTests.MultiRecordTag(spec, 64);
+            tag.Records[0].Content.Add(extraEntry.Substring(0, 3), extraEntry.Substring(4));
+
+            Assert.Contains(message, spec.Validate(tag).RecordValidationResults.SelectMany(r => r.GetErrors()));
         }
 
         [Fact]
