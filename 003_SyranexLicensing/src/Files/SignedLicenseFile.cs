@@ -27,9 +27,7 @@ namespace Syranex.Licensing.Files
             : base(encryptionKey, true, true, productId, productVersion, LicenseConstants.SystemIdentifierAlgorithms)
         {
             logManager = logManager ?? LogManager.Default;
-            // This logger is created under the SelfSignedLicenseFile type, so its entries carry
-            // that type's name.
-            _log = logManager.GetLogger<SelfSignedLicenseFile>();
+            _log = logManager.GetLogger<SignedLicenseFile>();
         }
 
         /// <summary>

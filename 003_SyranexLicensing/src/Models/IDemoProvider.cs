@@ -5,7 +5,10 @@ namespace Syranex.Licensing.Models
     /// <summary>
     /// Provides information about a license for start a demo.
     /// </summary>
-    public interface IDemoProvider : ILicense
+    /// <remarks>
+    /// A time-limited demo. Start begins the trial period.
+    /// </remarks>
+    public interface IDemoProvider : ILicense, IFeatureProvider
     {
         /// <summary>
         /// Gets a value indicating whether this demo has been started.

@@ -5,6 +5,10 @@ namespace Syranex.Licensing.Models
     /// <summary>
     /// Provides information about a license handled by this library.
     /// </summary>
+    /// <remarks>
+    /// Refresh reloads from storage. Validate collects all errors, including when the license is
+    /// not activated.
+    /// </remarks>
     public interface ILicense
     {
         /// <summary>

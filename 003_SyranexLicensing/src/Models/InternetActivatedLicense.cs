@@ -39,7 +39,8 @@ namespace Syranex.Licensing.Models
             // license is not activated.
             LicenseFile = new Files.SignedLicenseFile(_encryptionKey,
                 _settings.ProductId,
-                _settings.ProductVersion?.ToString());
+                _settings.ProductVersion?.ToString(),
+                logManager);
 
             Refresh();
         }
