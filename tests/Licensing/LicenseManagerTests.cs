@@ -1,9 +1,10 @@
 using System;
-using System.Globalization;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Text.RegularExpressions;
 using System.Threading.Tasks;
+using com.softwarekey.Client.Licensing;
+using com.softwarekey.Client.Utils;
 using com.softwarekey.Client.Utils.Exceptions;
 using Syranex.Licensing;
 using Syranex.Licensing.Models;
@@ -93,9 +94,15 @@ namespace Syranex.Tests.Licensing
             Assert.Equal(DateTime.UtcNow.Date.AddDays(30), demo.ExpirationDate);
             Assert.Equal(30, Demo().DaysRemaining);
 
-            Func<int, string> day = offset => DateTime.UtcNow.Date.AddDays(offset).ToString("o", CultureInfo.InvariantCulture);
-            var trial = Regex.Replace(File.ReadAllText(DemoPath), "EffectiveStartDate=.*", "EffectiveStartDate=" + day(-31));
-            File.WriteAllText(DemoPath, Regex.Replace(trial, "EffectiveEndDate=.*", "EffectiveEndDate=" + day(-1)));
+            // A file edited by hand fails its signature; the trial that has run out is signed with the test's key.
+            File.WriteAllText(DemoPath, File.ReadAllText(DemoPath).Replace("EffectiveEndDate=", "EffectiveEndDate=1"));
+            Assert.False(Demo().IsStarted);
+            var trial = new WritableLicense(new AuthorEncryptionKey(Key.EnvelopeKey, Key.Envelope, false), true, true, ProductId, null,
+                new List<SystemIdentifierAlgorithm> { new BiosUuidIdentifierAlgorithm() })
+            {
+                EffectiveStartDate = DateTime.UtcNow.Date.AddDays(-31), EffectiveEndDate = DateTime.UtcNow.Date.AddDays(-1)
+            };
+            Assert.True(trial.WriteLicenseFile(DemoPath));
 
             var expired = Demo();
             Assert.True(expired.IsStarted);

@@ -1,11 +1,14 @@
 // Stand-in for the licensing client's licence (stubs/LicensingClientStandIn): it keeps the fields it is
 // given and reads them from a plain text licence file of "Name=Value" lines (see WritableLicense for
-// the writing side). It checks no signature: the stand-in has no server-signed licences to check.
+// the writing side). A signed licence's last line, "Signature=", is an HMAC-SHA256 of the lines before it
+// under the author's key, so a file written or edited by hand does not load.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Security.Cryptography;
+using System.Text;
 using com.softwarekey.Client.Utils;
 
 namespace com.softwarekey.Client.Licensing
@@ -20,7 +23,7 @@ namespace com.softwarekey.Client.Licensing
         /// file loaded holds that product and version and nothing else.
         /// </summary>
         /// <param name="encryptionKey">The author's key (kept opaque).</param>
-        /// <param name="signed">Whether the real file would be signed; the stand-in file is plain.</param>
+        /// <param name="signed">Whether the file carries a signature line that loading checks.</param>
         /// <param name="encrypted">Whether the real file would be encrypted; the stand-in file is plain.</param>
         /// <param name="productId">The product identifier.</param>
         /// <param name="productVersion">The product version.</param>
@@ -28,12 +31,15 @@ namespace com.softwarekey.Client.Licensing
         public License(AuthorEncryptionKey encryptionKey, bool signed, bool encrypted, int productId, string productVersion, List<SystemIdentifierAlgorithm> identifierAlgorithms)
         {
             EncryptionKey = encryptionKey;
+            Signed = signed;
             Product.ProductID = productId;
             ProductVersion = productVersion;
             CurrentIdentifiers = identifierAlgorithms.SelectMany(a => a.GetIdentifiers()).ToList();
         }
 
         internal AuthorEncryptionKey EncryptionKey { get; }
+
+        internal bool Signed { get; }
 
         /// <summary>Gets the last error of a load or write.</summary>
         public LicenseError LastError { get; protected set; }
@@ -87,6 +93,14 @@ namespace com.softwarekey.Client.Licensing
         {
             if(string.IsNullOrWhiteSpace(data))
                 return Fail(LicenseError.CouldNotLoadLicense, "The licence data is empty.");
+
+            if(Signed)
+            {
+                var at = data.LastIndexOf("Signature=", StringComparison.Ordinal);
+                if(at < 0 || data.Substring(at).Trim() != "Signature=" + Sign(data.Substring(0, at)))
+                    return Fail(LicenseError.CouldNotLoadLicense, "The licence's signature does not match its contents.");
+                data = data.Substring(0, at);
+            }
 
             var values = new Dictionary<string, string>();
             var identifiers = new List<SystemIdentifier>();
@@ -160,6 +174,15 @@ namespace com.softwarekey.Client.Licensing
             }
 
             return Load(data);
+        }
+
+        /// <summary>
+        /// The signature of a licence's text under the author's key.
+        /// </summary>
+        internal string Sign(string text)
+        {
+            using(var hmac = new HMACSHA256(Encoding.UTF8.GetBytes(EncryptionKey.Key + "\n" + EncryptionKey.Envelope)))
+                return Convert.ToBase64String(hmac.ComputeHash(Encoding.UTF8.GetBytes(text)));
         }
 
         internal bool Fail(int number, string text, Exception exception = null)

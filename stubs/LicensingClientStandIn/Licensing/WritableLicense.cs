@@ -120,6 +120,11 @@ namespace com.softwarekey.Client.Licensing
             {
                 text.Append("AuthorizedIdentifier=").Append(identifier).Append('\n');
             }
+            if(Signed)
+            {
+                var signature = Sign(text.ToString());
+                text.Append("Signature=").Append(signature).Append('\n');
+            }
 
             return text.ToString();
         }

@@ -1,5 +1,5 @@
 // Stand-in for the licensing client's author encryption key (stubs/LicensingClientStandIn).
-// It only holds the two key parts as given; the stand-in encrypts and signs nothing with them.
+// It holds the two key parts as given; the stand-in signs licence files with them and encrypts nothing.
 namespace com.softwarekey.Client.Utils
 {
     /// <summary>
