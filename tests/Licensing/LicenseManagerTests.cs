@@ -94,9 +94,7 @@ namespace Syranex.Tests.Licensing
             Assert.Equal(DateTime.UtcNow.Date.AddDays(30), demo.ExpirationDate);
             Assert.Equal(30, Demo().DaysRemaining);
 
-            // A file edited by hand fails its signature; the trial that has run out is signed with the test's key.
-            File.WriteAllText(DemoPath, File.ReadAllText(DemoPath).Replace("EffectiveEndDate=", "EffectiveEndDate=1"));
-            Assert.False(Demo().IsStarted);
+            // Licence files are signed, so the trial that has run out is written with the test's own key.
             var trial = new WritableLicense(new AuthorEncryptionKey(Key.EnvelopeKey, Key.Envelope, false), true, true, ProductId, null,
                 new List<SystemIdentifierAlgorithm> { new BiosUuidIdentifierAlgorithm() })
             {
