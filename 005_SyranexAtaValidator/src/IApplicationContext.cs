@@ -1,4 +1,3 @@
-using Prism.Modularity;
 using System.Windows;
 
 namespace Syranex.Ata.Validator

@@ -80,8 +80,9 @@ namespace Syranex.Tests.AtaSpec
         {
             var spec = AtaModelTests.LoadShippedModel().AtaSpecs["Ata2016"];
             var data = MultiRecordTag(spec, blockSize);
-            var tag = new MemoryTag();
-            var epcTid = new EpcTidData { Epc = "3B00", Tid = "E2801150" };
+            using var reader = new Validator.SimulatedReader();
+            var tag = reader.Service;
+            var epcTid = new EpcTidData { Epc = Validator.SimulatedReader.BlankEpc, Tid = Validator.SimulatedReader.Tid };
 
             await new CommissionUserBank(tag).InvokeAsync(epcTid, data, Profile(blockSize), null, CancellationToken.None);
             var read = new ReadUserBankOperation(tag).Invoke(epcTid, blockSize, null);
@@ -91,20 +92,6 @@ namespace Syranex.Tests.AtaSpec
             Assert.True(read.IsCrcCorrect(read.TableOfContents) && read.DataRecords.All(read.IsCrcCorrect));
             Assert.Equal(RecordType.PartHistory, new RecordDescriptorSerializer().Deserialize(tag.Read(epcTid, Bank.User, fourthDescriptorWord, 2), read.TableOfContents).RecordType);
             Assert.False(spec.Validate(new TagData { TableOfContents = read.TableOfContents, Records = read.DataRecords }).HasErrors);
-        }
-
-        /// <summary>A tag's user bank held in memory.</summary>
-        class MemoryTag : IRfidClient
-        {
-            readonly byte[] _user = new byte[1024];
-            public int MaxWordsPerRead => 32;
-            public int MaxWordsPerWrite => 16;
-            public int MaxBlocksPerLock => 4;
-            public void SetEpc(EpcTidData epcTidData, string newEpc) { }
-            public byte[] Read(EpcTidData epcTidData, Bank bank, int wordOffset, int wordCount) => _user.Skip(wordOffset * 2).Take(wordCount * 2).ToArray();
-            public void Write(EpcTidData epcTidData, Bank bank, int wordOffset, byte[] data) => data.CopyTo(_user, wordOffset * 2);
-            public void LockBank(EpcTidData epcTidData, Bank bank) { }
-            public void LockBlocks(EpcTidData epcTidData, int blockOffset, int blockCount) { }
         }
     }
 }

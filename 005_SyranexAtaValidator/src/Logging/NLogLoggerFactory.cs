@@ -11,7 +11,7 @@ namespace Syranex.Ata.Validator.Logging
     {
         protected override ILog CreateLogger(string name)
         {
-            return new NLogLoggerAdapter(LogManager.GetLogger(name));
+            return new NLogLoggerAdapter(NLog.LogManager.GetLogger(name));
         }
     }
 }

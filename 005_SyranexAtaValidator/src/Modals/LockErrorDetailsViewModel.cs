@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Input;
-using Syranex.Ata.Spec.Operations.VerifyUserBankLock;
+using static Syranex.Ata.Spec.Operations.VerifyUserBankLock;
 using Syranex.Ata.Validator.Services;
 using Prism.Commands;
 using Prism.Mvvm;

@@ -187,7 +187,7 @@ namespace Syranex.Ata.Validator.TagViewer {
 
             foreach (RecordValidationResult recordValidation in _validationResults.SpecValidation.RecordValidationResults) {
                 foreach (Spec.Data.RecordEntry tei in recordValidation.TeisWithErrors) {
-                    foreach (string v in recordValidation.GetErrors(tei).Select(error => string.Format("{0} {1}", tei, error))) {
+                    foreach (string v in recordValidation.GetErrors(tei).Select(error => string.Format("{0} {1}", tei.Tei, error))) {
                         yield return v;
                     }
                 }
@@ -307,12 +307,13 @@ namespace Syranex.Ata.Validator.TagViewer {
                 validationResults.IsTidBankLocked = bankLockTester.IsTidLocked(Epc.EpcTidData);
                 validationResults.IsEpcBankLocked = bankLockTester.IsEpcLocked(Epc.EpcTidData);
                 validationResults.IsReserveBankLocked = bankLockTester.IsReserveLocked(Epc.EpcTidData);
+                // An unlocked EPC bank is shown as an EPC error; set before TagData, whose change
+                // raises HasValidationError.
+                Epc.HasLockError = !validationResults.IsEpcBankLocked;
+
                 // TagData is set before _validationResults, and GetErrors reads both, so a partial
                 // failure after this point leaves TagData from this read.
                 TagData = new TagDataViewModel(_interactionService, _settings, result, validationResults);
-
-                // An unlocked EPC bank is shown as an EPC error.
-                Epc.HasLockError = !validationResults.IsEpcBankLocked;
                 _validationResults = validationResults;
 
                 return true;

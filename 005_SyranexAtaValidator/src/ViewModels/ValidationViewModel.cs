@@ -1,10 +1,8 @@
 using Syranex.Ata.Spec.Data;
-using Syranex.Ata.Spec.Messages;
 using Syranex.Ata.Spec.Model;
 using Syranex.Ata.Validator.AtaValidatorSettings;
 using Syranex.Ata.Validator.Read;
 using Syranex.Ata.Validator.Services;
-using Syranex.Ata.Validator.Validation;
 using NLog;
 using Prism.Mvvm;
 

@@ -1,6 +1,6 @@
 using System;
 using Syranex.Ata.Spec.Data;
-using Syranex.Ata.Spec.Operations.VerifyUserBankLock;
+using static Syranex.Ata.Spec.Operations.VerifyUserBankLock;
 using System.Collections.Generic;
 using System.Linq;
 using Syranex.Ata.Spec.Validation;
@@ -63,10 +63,10 @@ namespace Syranex.Ata.Validator.TagViewer.Records
                         return "User Scratchpad";
                     case RecordType.PartHistory:
                         return "Part History";
-                    case RecordType.Normal:
-                        // A Normal record is shown as "Utility" only on configuration-record tags;
+                    case RecordType.Birth:
+                        // A Birth record is shown as "Utility" only on single-record utility tags;
                         // otherwise its enum name is shown.
-                        return _tagFormat == TagFormatType.ConfigurationRecord ? "Utility" : _record?.Type.ToString();
+                        return _tagFormat == TagFormatType.SingleRecordUtility ? "Utility" : _record?.Type.ToString();
                     default:
                         return _record?.Type.ToString();
                 }

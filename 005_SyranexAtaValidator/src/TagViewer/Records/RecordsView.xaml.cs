@@ -1,4 +1,3 @@
-using Syranex.Ata.Validator.Common.Logging;
 using System.Windows;
 using System.Windows.Controls;
 
