@@ -129,6 +129,11 @@ namespace Syranex.Tests.Validator
             Assert.Equal("AT-2001", back.Records[3].Content.Single(e => e.Tei == "PNR").Value);
             Assert.Equal("CHECKED", back.Records[2].Content.Single(e => e.Tei == "NOT").Value);
             Assert.False(reader.Spec.Validate(back).HasErrors);
+
+            // A part-history record without its action code is reported, not a crash.
+            back.Records[3].Content.RemoveAll(e => e.Tei == "ACT");
+            Assert.Contains("Required TEI [ACT] is not present in the PartHistory record.",
+                reader.Spec.Validate(back).RecordValidationResults.SelectMany(r => r.TeisWithErrors.SelectMany(r.GetErrors)));
         }
     }
 }

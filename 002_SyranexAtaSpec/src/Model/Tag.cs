@@ -130,7 +130,7 @@ namespace Syranex.Ata.Spec.Model
             if (!record.Type.Equals(RecordType.PartHistory))
                 return teisToRemove;
 
-            var actionCode = record.Content.FirstOrDefault(x => x.Tei.Equals("ACT")).Value;
+            var actionCode = record.Content.FirstOrDefault(x => x.Tei.Equals("ACT"))?.Value;
             // The ACT definition comes from the spec's multi-record tag, not from this instance,
             // so AtaSpec must be set.
             var tei = AtaSpec.Tags.FirstOrDefault(x => x.Value.Format == TagFormatType.MultiRecord).Value.Records
