@@ -70,9 +70,9 @@ namespace Syranex.Ata.Validator.BarcodeVerification
 
             var results = scanned.Select(Compare).Where(result => result != null).ToList();
             var epc = _epc.AtaEpc;
-            var scannedEpc = EpcData.ConstructEpc(scanned);
             if(epc != null)
             {
+                var scannedEpc = EpcData.ConstructEpc(scanned);
                 AddEpcResult(results, "EPC manager number", scannedEpc.ManagerNumber, epc.ManagerNumber);
                 AddEpcResult(results, "EPC part number", scannedEpc.PartNumber, epc.PartNumber);
                 AddEpcResult(results, "EPC serial number", scannedEpc.SerialNumber, epc.SerialNumber);
