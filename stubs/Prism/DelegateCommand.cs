@@ -3,17 +3,29 @@
 using System;
 using System.ComponentModel;
 using System.Linq.Expressions;
+using System.Threading;
 using System.Windows.Input;
 
 namespace Prism.Commands
 {
     public abstract class DelegateCommandBase : ICommand
     {
+        private readonly SynchronizationContext _synchronizationContext = SynchronizationContext.Current;
+
         public event EventHandler CanExecuteChanged;
 
+        /// <summary>
+        /// Raises CanExecuteChanged on the synchronization context the command was made on, posting to it from other threads.
+        /// </summary>
         public void RaiseCanExecuteChanged()
         {
-            CanExecuteChanged?.Invoke(this, EventArgs.Empty);
+            var handler = CanExecuteChanged;
+            if(handler == null)
+                return;
+            if(_synchronizationContext != null && _synchronizationContext != SynchronizationContext.Current)
+                _synchronizationContext.Post(state => handler(this, EventArgs.Empty), null);
+            else
+                handler(this, EventArgs.Empty);
         }
 
         bool ICommand.CanExecute(object parameter) => CanExecuteInternal(parameter);
