@@ -1,5 +1,6 @@
 // Stand-in for the DryIoc container (DryIoc is not served here): registrations of types, instances and
-// factory delegates, each resolved once (singletons) with constructor injection.
+// factory delegates with constructor injection; Reuse.Singleton keeps the first resolved object, no reuse
+// makes a new one on each resolve.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -11,14 +12,16 @@ namespace DryIoc
     {
         private readonly Dictionary<Type, Func<object>> _factories = new Dictionary<Type, Func<object>>();
         private readonly Dictionary<Type, object> _singletons = new Dictionary<Type, object>();
+        private readonly HashSet<Type> _transients = new HashSet<Type>();
 
-        public void Register<TService, TImplementation>(IReuse reuse)
+        public void Register<TService, TImplementation>(IReuse reuse = null)
             where TImplementation : TService
         {
             _factories[typeof(TService)] = () => Construct(typeof(TImplementation));
+            SetReuse(typeof(TService), reuse);
         }
 
-        public void Register<TService>(IReuse reuse)
+        public void Register<TService>(IReuse reuse = null)
         {
             Register<TService, TService>(reuse);
         }
@@ -29,9 +32,10 @@ namespace DryIoc
                 _singletons[typeof(TService)] = instance;
         }
 
-        public void RegisterDelegate<TService>(Func<IResolverContext, TService> factory, IReuse reuse)
+        public void RegisterDelegate<TService>(Func<IResolverContext, TService> factory, IReuse reuse = null)
         {
             _factories[typeof(TService)] = () => factory(this);
+            SetReuse(typeof(TService), reuse);
         }
 
         public object Resolve(Type serviceType)
@@ -43,9 +47,18 @@ namespace DryIoc
                 if(!_factories.TryGetValue(serviceType, out var factory))
                     throw new ContainerException($"Unable to resolve {serviceType}: it is not registered.");
                 var created = factory();
-                _singletons[serviceType] = created;
+                if(!_transients.Contains(serviceType))
+                    _singletons[serviceType] = created;
                 return created;
             }
+        }
+
+        private void SetReuse(Type serviceType, IReuse reuse)
+        {
+            if(reuse == Reuse.Singleton)
+                _transients.Remove(serviceType);
+            else
+                _transients.Add(serviceType);
         }
 
         /// <summary>

@@ -14,8 +14,9 @@ using Syranex.Logging;
 namespace Syranex.Ata.Validator.AppStartup
 {
     /// <summary>
-    /// The app's registrations, all singletons. Resolving IInteractionService reads the shell's view
-    /// model, so it is first resolved after the shell is the main window.
+    /// The app's registrations, all singletons but the configuration page's view model, made anew for each
+    /// visit so that a cancelled visit's edits are dropped. Resolving IInteractionService reads the shell's
+    /// view model, so it is first resolved after the shell is the main window.
     /// </summary>
     public static class ContainerConfiguration
     {
@@ -41,7 +42,7 @@ namespace Syranex.Ata.Validator.AppStartup
             container.Register<IInteractionService, InteractionService>(Reuse.Singleton);
             container.Register<MainPageViewModel>(Reuse.Singleton);
             container.Register<TagViewerPageViewModel>(Reuse.Singleton);
-            container.Register<ConfigurationViewModel>(Reuse.Singleton);
+            container.Register<ConfigurationViewModel>();
             return container;
         }
     }
