@@ -1,6 +1,6 @@
 // Stand-in (stubs/): the commander of the stand-in for the reader vendor's ASCII-protocol SDK. It "connects"
 // to a simulated reader described by the text file that the port name names (format: see ReaderFile.cs),
-// runs commands against that file and watches it for added barcode lines while connected.
+// runs commands against that file and watches it for added barcode and trigger lines while connected.
 namespace TechnologySolutions.Rfid.AsciiProtocol
 {
     using System;
@@ -73,14 +73,15 @@ namespace TechnologySolutions.Rfid.AsciiProtocol
     /// </summary>
     public class AsciiCommander : IDisposable
     {
-        private const int BarcodePollMilliseconds = 100;
+        private const int PollMilliseconds = 100;
 
         private readonly object _sync = new object();
         private readonly List<IAsciiCommandResponder> _responders = new List<IAsciiCommandResponder>();
         private bool _synchronous;
         private string _path;
-        private Timer _barcodeTimer;
+        private Timer _pollTimer;
         private int _barcodesSeen;
+        private int _triggersSeen;
 
         /// <summary>
         /// Gets whether a reader is connected.
@@ -96,7 +97,7 @@ namespace TechnologySolutions.Rfid.AsciiProtocol
         }
 
         /// <summary>
-        /// Adds a responder for lines the reader sends on its own, such as barcode scans.
+        /// Adds a responder for lines the reader sends on its own, such as barcode scans and trigger inventories.
         /// </summary>
         /// <param name="responder">The responder.</param>
         public void AddResponder(IAsciiCommandResponder responder)
@@ -117,7 +118,9 @@ namespace TechnologySolutions.Rfid.AsciiProtocol
             {
                 try
                 {
-                    _barcodesSeen = ReaderFile.Load(port.PortName).Barcodes.Count;
+                    var reader = ReaderFile.Load(port.PortName);
+                    _barcodesSeen = reader.Barcodes.Count;
+                    _triggersSeen = reader.Triggers;
                 }
                 catch (Exception ex) when (ex is IOException || ex is UnauthorizedAccessException || ex is FormatException || ex is ArgumentException || ex is NotSupportedException)
                 {
@@ -125,7 +128,7 @@ namespace TechnologySolutions.Rfid.AsciiProtocol
                 }
 
                 _path = port.PortName;
-                _barcodeTimer = new Timer(_ => PollBarcodes(), null, BarcodePollMilliseconds, BarcodePollMilliseconds);
+                _pollTimer = new Timer(_ => PollReaderFile(), null, PollMilliseconds, PollMilliseconds);
                 return true;
             }
         }
@@ -137,8 +140,8 @@ namespace TechnologySolutions.Rfid.AsciiProtocol
         {
             lock (_sync)
             {
-                _barcodeTimer?.Dispose();
-                _barcodeTimer = null;
+                _pollTimer?.Dispose();
+                _pollTimer = null;
                 _path = null;
             }
         }
@@ -179,7 +182,11 @@ namespace TechnologySolutions.Rfid.AsciiProtocol
             Disconnect();
         }
 
-        private void PollBarcodes()
+        /// <summary>
+        /// Sends each barcode line added to the reader file as a BC line, and for each added trigger line
+        /// an inventory of every tag in the field (the EP lines and OK line of an inventory reply).
+        /// </summary>
+        private void PollReaderFile()
         {
             lock (_sync)
             {
@@ -188,10 +195,10 @@ namespace TechnologySolutions.Rfid.AsciiProtocol
                     return;
                 }
 
-                List<string> barcodes;
+                ReaderFile reader;
                 try
                 {
-                    barcodes = ReaderFile.Load(_path).Barcodes;
+                    reader = ReaderFile.Load(_path);
                 }
                 catch (Exception ex) when (ex is IOException || ex is UnauthorizedAccessException || ex is FormatException)
                 {
@@ -199,12 +206,23 @@ namespace TechnologySolutions.Rfid.AsciiProtocol
                     return;
                 }
 
-                var added = barcodes.Skip(_barcodesSeen).ToList();
-                _barcodesSeen = barcodes.Count;
+                var added = reader.Barcodes.Skip(_barcodesSeen).ToList();
+                _barcodesSeen = reader.Barcodes.Count;
                 foreach (var barcode in added)
                 {
                     var line = new AsciiResponseLine("BC: " + barcode);
                     _responders.FirstOrDefault(r => r.ProcessReceivedLine(line, false));
+                }
+
+                for (; _triggersSeen < reader.Triggers; _triggersSeen++)
+                {
+                    var reply = new List<string>();
+                    new InventoryCommand().Execute(reader, reply);
+                    for (var i = 0; i < reply.Count; i++)
+                    {
+                        var line = new AsciiResponseLine(reply[i]);
+                        _responders.FirstOrDefault(r => r.ProcessReceivedLine(line, i < reply.Count - 2));
+                    }
                 }
             }
         }

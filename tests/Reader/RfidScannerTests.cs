@@ -128,5 +128,20 @@ namespace Syranex.Tests.Reader
             Thread.Sleep(300);
             Assert.Equal(new[] { "AT-2000 S00042" }, barcodes.ToArray());
         }
+
+        [Fact]
+        public void TransponderReceived_IsRaisedForEveryTagWhenATriggerLineIsAdded()
+        {
+            using var scanner = Connected();
+            var epcs = new System.Collections.Concurrent.ConcurrentQueue<(string, bool)>();
+            using var received = new ManualResetEventSlim();
+            scanner.TransponderReceived += (code, hasMore) => { epcs.Enqueue((code, hasMore)); if(!hasMore) received.Set(); };
+
+            File.AppendAllText(_path, "trigger\n");
+
+            Assert.True(received.Wait(TimeSpan.FromSeconds(5)));
+            Thread.Sleep(300);
+            Assert.Equal(new[] { (EpcA, true), (EpcB, false) }, epcs.ToArray());
+        }
     }
 }
