@@ -36,7 +36,8 @@ namespace Syranex.Ata.Validator
             }
 
             var eventAggregator = _container.Resolve<IEventAggregator>();
-            var shell = new Shell { DataContext = new ShellViewModel(eventAggregator) };
+            var shellViewModel = new ShellViewModel(eventAggregator);
+            var shell = new Shell { DataContext = shellViewModel };
             MainWindow = shell;
             ShutdownMode = ShutdownMode.OnMainWindowClose;
             shell.CommandBindings.Add(new CommandBinding(NavigationCommands.BrowseBack,
@@ -47,7 +48,7 @@ namespace Syranex.Ata.Validator
                 ["MainPage"] = () => new MainPage { DataContext = _container.Resolve<MainPageViewModel>() },
                 ["TagViewerPage"] = () => new TagViewerPage { DataContext = _container.Resolve<TagViewerPageViewModel>() },
                 ["Configuration"] = () => new Configuration { DataContext = _container.Resolve<ConfigurationViewModel>() },
-            });
+            }, canGoBack => shellViewModel.BackButtonVisibility = canGoBack ? Visibility.Visible : Visibility.Collapsed);
             shell.Show();
             navigator.Push("MainPage");
         }

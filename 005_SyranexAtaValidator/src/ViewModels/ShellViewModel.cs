@@ -1,4 +1,3 @@
-using System;
 using System.Diagnostics;
 using System.Reflection;
 using System.Windows;
@@ -12,12 +11,11 @@ namespace Syranex.Ata.Validator.ViewModels
 {
     /// <summary>
     /// Shell state: the configuration button is hidden while a pushed page is shown and comes back
-    /// on any pop; the back button shows while a page lies below the current one.
+    /// on any pop; the page navigator shows the back button while a page lies below the current one.
     /// </summary>
     public class ShellViewModel : BindableBase
     {
         private readonly PushPageEvent _pushPageEvent;
-        private int _pagesBelow;
 
         private Visibility _backButtonVisibility;
         public Visibility BackButtonVisibility
@@ -54,11 +52,6 @@ namespace Syranex.Ata.Validator.ViewModels
         public ShellViewModel(IEventAggregator eventAggregator)
         {
             _pushPageEvent = eventAggregator.GetEvent<PushPageEvent>();
-            _pushPageEvent.Subscribe(args =>
-            {
-                _pagesBelow++;
-                BackButtonVisibility = Visibility.Visible;
-            });
             eventAggregator.GetEvent<PopPageEvent>().Subscribe(PagePoppedEventHandler);
             NavigateCommand = new DelegateCommand<string>(Navigate);
             BackButtonVisibility = Visibility.Collapsed;
@@ -68,8 +61,6 @@ namespace Syranex.Ata.Validator.ViewModels
         private void PagePoppedEventHandler(PopPageEventArgs args)
         {
             ConfigurationButtonVisibility = Visibility.Visible;
-            _pagesBelow = Math.Max(0, _pagesBelow - 1);
-            BackButtonVisibility = _pagesBelow > 0 ? Visibility.Visible : Visibility.Collapsed;
         }
 
 

@@ -10,20 +10,24 @@ namespace Syranex.Ata.Validator.Framework.Navigation
     /// <summary>
     /// Shows pages in the shell's main content region: a PushPageEvent shows the page its target names and
     /// keeps the previous ones, a PopPageEvent goes back one. Page view models that are INavigationAware are
-    /// told when they are left or shown, and decide whether their page instance is reused.
+    /// told when they are left or shown, and decide whether their page instance is reused. After each page
+    /// shown, canGoBackChanged is told whether a page lies below it.
     /// </summary>
     public class PageNavigator
     {
         private readonly ContentControl _region;
         private readonly IDictionary<string, Func<FrameworkElement>> _pageFactories;
+        private readonly Action<bool> _canGoBackChanged;
         private readonly Dictionary<string, FrameworkElement> _createdPages = new Dictionary<string, FrameworkElement>();
         private readonly Stack<KeyValuePair<string, FrameworkElement>> _previousPages = new Stack<KeyValuePair<string, FrameworkElement>>();
         private KeyValuePair<string, FrameworkElement> _currentPage;
 
-        public PageNavigator(ContentControl region, IEventAggregator eventAggregator, IDictionary<string, Func<FrameworkElement>> pageFactories)
+        public PageNavigator(ContentControl region, IEventAggregator eventAggregator, IDictionary<string, Func<FrameworkElement>> pageFactories,
+            Action<bool> canGoBackChanged)
         {
             _region = region;
             _pageFactories = pageFactories;
+            _canGoBackChanged = canGoBackChanged;
             eventAggregator.GetEvent<PushPageEvent>().Subscribe(args => Push(args.Target));
             eventAggregator.GetEvent<PopPageEvent>().Subscribe(args => Pop());
         }
@@ -60,6 +64,7 @@ namespace Syranex.Ata.Validator.Framework.Navigation
             _currentPage = page;
             _region.Content = page.Value;
             (page.Value.DataContext as INavigationAware)?.OnNavigatedTo(context);
+            _canGoBackChanged(_previousPages.Count > 0);
         }
     }
 }
