@@ -167,10 +167,7 @@ namespace TechnologySolutions.Rfid.AsciiProtocol
 
                 var reply = new List<string> { "CS: " + command.GetType().Name };
                 command.Execute(ReaderFile.Load(_path), reply);
-                for (var i = 0; i < reply.Count; i++)
-                {
-                    responder.ProcessReceivedLine(new AsciiResponseLine(reply[i]), i < reply.Count - 2);
-                }
+                Send(reply, responder.ProcessReceivedLine);
             }
         }
 
@@ -210,21 +207,35 @@ namespace TechnologySolutions.Rfid.AsciiProtocol
                 _barcodesSeen = reader.Barcodes.Count;
                 foreach (var barcode in added)
                 {
-                    var line = new AsciiResponseLine("BC: " + barcode);
-                    _responders.FirstOrDefault(r => r.ProcessReceivedLine(line, false));
+                    SendUnasked(new AsciiResponseLine("BC: " + barcode), false);
                 }
 
                 for (; _triggersSeen < reader.Triggers; _triggersSeen++)
                 {
                     var reply = new List<string>();
                     new InventoryCommand().Execute(reader, reply);
-                    for (var i = 0; i < reply.Count; i++)
-                    {
-                        var line = new AsciiResponseLine(reply[i]);
-                        _responders.FirstOrDefault(r => r.ProcessReceivedLine(line, i < reply.Count - 2));
-                    }
+                    Send(reply, SendUnasked);
                 }
             }
+        }
+
+        /// <summary>
+        /// Hands each line of a reply on, saying whether more lines follow before the reply's final line.
+        /// </summary>
+        private static void Send(List<string> reply, Func<AsciiResponseLine, bool, bool> process)
+        {
+            for (var i = 0; i < reply.Count; i++)
+            {
+                process(new AsciiResponseLine(reply[i]), i < reply.Count - 2);
+            }
+        }
+
+        /// <summary>
+        /// Offers a line the reader sends on its own to the responders until one takes it.
+        /// </summary>
+        private bool SendUnasked(AsciiResponseLine line, bool moreAvailable)
+        {
+            return _responders.Any(r => r.ProcessReceivedLine(line, moreAvailable));
         }
     }
 }
