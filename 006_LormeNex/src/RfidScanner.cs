@@ -221,7 +221,10 @@ namespace LormeNex
             var command = new LockCommand()
             {
                 OutputPower = InventoryPower,
-                SelectBank = Databank.Epc
+                SelectBank = Databank.Epc,
+                SelectData = new DataBlock(epcMask).Base16,
+                SelectLength = new DataBlock(epcMask).LengthBits,
+                SelectOffset = 32
             };
 
             try
@@ -410,7 +413,7 @@ namespace LormeNex
                     command.InventoryOnly = TriState.Yes;
                     command.SelectBank = Databank.Epc;
                     command.SelectData = epcMaskDataBlock.Base16;
-                    command.SelectLength = epcMaskDataBlock.LengthBits - 1;
+                    command.SelectLength = epcMaskDataBlock.LengthBits;
                     // In the EPC bank the EPC itself follows the 16-bit CRC and 16-bit PC, so
                     // matching starts at bit 32.
                     command.SelectOffset = 32;
@@ -419,9 +422,9 @@ namespace LormeNex
                 _commander.ExecuteCommand(command, command.Responder);
 
                 // Failures count across the whole read and are never reset, so the 21st
-                // unsuccessful chunk throws and discards what was already gathered. A failed chunk
-                // is retried at the same offset.
-                if (!command.Response.IsSuccessful)
+                // unsuccessful chunk, or chunk with no RD line, throws and discards what was already
+                // gathered. A failed chunk is retried at the same offset.
+                if (!command.Response.IsSuccessful || command.Response.Response.All(r => r.Header != "RD"))
                 {
                     failures++;
                     if (failures > maximumFailures) {

@@ -105,13 +105,15 @@ namespace Syranex.Tests.Reader
         }
 
         [Fact]
-        public void LockEpcBank_MakesALaterSetEpcFail()
+        public void LockEpcBank_MakesALaterSetEpcOfThatTagFail()
         {
             using var scanner = Connected();
             scanner.LockEpcBank(EpcA);
 
             var ex = Assert.Throws<Exception>(() => scanner.SetEpc(EpcA, "3B00ABCD"));
             Assert.Equal("Failed to write EPC, EPC bank was permalocked", ex.Message);
+            scanner.SetEpc(EpcB, "3B00ABCD");
+            Assert.Equal(new[] { EpcA, "3B00ABCD" }, scanner.GetInventory().ToArray());
         }
 
         [Fact]

@@ -1,23 +1,18 @@
-// Stand-in (stubs/): the lock command of the stand-in for the reader vendor's ASCII-protocol SDK: permalocks a
-// bank of every tag in the simulated reader's file and saves the file.
+// Stand-in (stubs/): the lock command of the stand-in for the reader vendor's ASCII-protocol SDK: permalocks the
+// select bank of each selected tag of the simulated reader's file and saves the file.
 namespace TechnologySolutions.Rfid.AsciiProtocol.Commands
 {
     using System.Collections.Generic;
 
     /// <summary>
-    /// Permalocks a bank of the transponders in the field.
+    /// Permalocks the select bank of the selected transponders; with no select data every transponder in the field.
     /// </summary>
-    public class LockCommand : AsciiCommandBase
+    public class LockCommand : SelectCommandBase
     {
         /// <summary>
         /// Gets or sets the output power in dBm, 10 to 29; null leaves the reader's own.
         /// </summary>
         public int? OutputPower { get; set; }
-
-        /// <summary>
-        /// Gets or sets the bank to permalock. With no select data every transponder in the field is locked.
-        /// </summary>
-        public Databank SelectBank { get; set; }
 
         internal override void Execute(ReaderFile reader, List<string> reply)
         {
@@ -27,7 +22,7 @@ namespace TechnologySolutions.Rfid.AsciiProtocol.Commands
                 return;
             }
 
-            ForEachTag(reader.Tags, reply, tag =>
+            ForEachTag(Selected(reader), reply, tag =>
             {
                 tag.PermaLocked.Add(SelectBank);
                 reader.Save(tag);
