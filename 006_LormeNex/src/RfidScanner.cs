@@ -210,6 +210,18 @@ namespace LormeNex
         }
 
         /// <summary>
+        /// Read the reserved bank (kill and access passwords) for a tag with a matching EPC.
+        /// </summary>
+        /// <param name="epcMask">The EPC to match. Limited to 64 characters.</param>
+        /// <param name="start">Start address inside the bank.</param>
+        /// <param name="length">Length to read</param>
+        /// <returns>The data read from the bank.</returns>
+        public byte[] GetReservedBank(string epcMask, int start, int length)
+        {
+            return ReadDataBank(Databank.Reserved, epcMask, start, length);
+        }
+
+        /// <summary>
         /// Locks the EPC bank on the specified epc
         /// </summary>
         /// <param name="epcMask">The EPC to match.</param>

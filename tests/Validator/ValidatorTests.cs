@@ -42,9 +42,11 @@ namespace Syranex.Tests.Validator
             using var reader = new SimulatedReader(" permalocked tid\n");
             var tag = reader.Commission();
             reader.Scanner.LockEpcBank(tag.Epc);
+            reader.Scanner.WriteToReservedBank(tag.Epc, 0, new byte[] { 1, 2, 3, 4, 5, 6, 7, 8 });
             var tester = new BankLockTester(reader.Service);
 
             Assert.Equal((true, true, false), (tester.IsTidLocked(tag), tester.IsEpcLocked(tag), tester.IsReserveLocked(tag)));
+            Assert.Contains("reserved 0102 0304 0506 0708", File.ReadAllText(reader.Path));
 
             // Commissioned without locks, so every part that should be locked is reported.
             var read = reader.Read(tag);

@@ -61,10 +61,12 @@ namespace Syranex.Ata.Spec.Operations
 		{
 			try
 			{
-				// Probing writes eight zero bytes to the reserved bank, overwriting whatever was
-				// stored there.
-				var bytesToWrite = Enumerable.Repeat((byte)0, 8).ToArray();
-				var writeAction = new WriteAction(this.Client, epcTidData, Bank.Reserved, 0, bytesToWrite);
+				// Reads the kill and access passwords and writes the same data back, so the probe
+				// leaves the passwords unchanged when it succeeds.
+				var readAction = new ReadAction(this.Client, epcTidData, Bank.Reserved, 0, 4);
+				this.RunActions(new[] { readAction }, null, CancellationToken.None);
+
+				var writeAction = new WriteAction(this.Client, epcTidData, Bank.Reserved, 0, readAction.Result.Data);
 				this.RunActions(new[] { writeAction }, null, CancellationToken.None);
 
 				return false;

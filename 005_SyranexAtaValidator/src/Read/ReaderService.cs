@@ -52,12 +52,25 @@ namespace Syranex.Ata.Validator.Read
 
             switch (bank)
             {
-                // Reads of the EPC and Reserved banks return null without touching the scanner, so
-                // callers must handle a null result.
+                // Reads of the EPC bank return null without touching the scanner, so callers must
+                // handle a null result.
                 case Bank.Epc:
-                case Bank.Reserved:
                 {
                     return null;
+                }
+
+                case Bank.Reserved:
+                {
+                    try
+                    {
+                        result = Scanner.GetReservedBank(epcTidData.Epc, wordOffset, wordCount);
+                    }
+                    catch (Exception ex)
+                    {
+                        throw new RfidOperationException(ex.Message, true);
+                    }
+
+                    break;
                 }
 
                 case Bank.Tid:
@@ -76,7 +89,7 @@ namespace Syranex.Ata.Validator.Read
                     throw new ArgumentOutOfRangeException(nameof(bank), bank, null);
             }
 
-            // The debug log runs only for the Tid and User reads, because the other banks have
+            // The debug log runs only for the Reserved, Tid and User reads, because the EPC bank has
             // already returned.
             Logger.Debug($"Data Read: {result.AsHexString()}");
             return result;
