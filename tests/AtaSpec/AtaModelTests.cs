@@ -56,6 +56,21 @@ namespace Syranex.Tests.AtaSpec
 
             tag.Records.Add(new RecordData { Type = RecordType.Lifecycle });
             Assert.Equal("Record type Lifecycle doesn't exist in spec.", spec.Validate(tag).RecordValidationResults.Last(r => r.HasErrors).GetErrors().Single());
+
+            var single = spec.GetTag(TagFormatType.SingleRecordBirth).CreateDataObject(LoadShippedModel().TagProfiles["MonzaX8K"]);
+            single.Records.Clear();
+            var singleResult = spec.Validate(single);
+            Assert.Contains("A single instance of a record type is required and was not found.", singleResult.TagValidations.SelectMany(v => v.ValidatedObjects.SelectMany(v.GetErrors)));
+        }
+
+        [Fact]
+        public void EmptyXmlRequireRulesRoundTrip()
+        {
+            var order = new Ata.Spec.Xml.RequireOrderRule(new Ata.Spec.Xml.RequireOrderRule().Serialize());
+            var require = new Ata.Spec.Xml.RequireRule(new Ata.Spec.Xml.RequireRule().Serialize());
+
+            Assert.Equal("<RequireOrderRule />", order.Serialize().ToString());
+            Assert.Equal("<RequireRule />", require.Serialize().ToString());
         }
 
         [Theory]

@@ -136,6 +136,10 @@ namespace Syranex.Tests.Validator
             back.Records[3].Content.RemoveAll(e => e.Tei == "ACT");
             Assert.Contains("Required TEI [ACT] is not present in the PartHistory record.",
                 reader.Spec.Validate(back).RecordValidationResults.SelectMany(r => r.TeisWithErrors.SelectMany(r.GetErrors)));
+
+            // Logged from a tag without a current data record, that cell stays empty.
+            back.Records.Remove(back.Records.Single(r => r.Type == RecordType.CurrentData));
+            Assert.Contains(";Add History Record;;;;{SPL 0A1B2*PNR AT-2001};", new AddPartHistoryRecordLoggingAction(back, back.Tid).ToString());
         }
     }
 }

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Reflection;
 using System.Xml;
 using System.Xml.Linq;
@@ -178,9 +179,8 @@ namespace Syranex.Ata.Spec.Extensions
 				return (T) Enum.Parse(typeof(T), value);
 			}
 
-			// ChangeType uses the current culture, so number and date formats depend on the
-			// machine settings.
-			return (T) Convert.ChangeType(value, typeof(T));
+			// XML values are read in the invariant culture, whatever the machine settings.
+			return (T) Convert.ChangeType(value, typeof(T), CultureInfo.InvariantCulture);
 		}
 	}
 }

@@ -28,7 +28,7 @@ namespace Syranex.Ata.Spec.Logging
 			// Grab the last Part History Record
 			var partHistoryRecordData = TagData.Records.LastOrDefault(x => x.Type == RecordType.PartHistory);
 			// LastOrDefault is used because a tag can hold several part history records and the
-			// newest one sits last. If there is none, RecordToString is handed null.
+			// newest one sits last. If there is none, RecordToString gives an empty cell.
 			logginDictionary.Add(PartHistoryRecordHeader, RecordToString(partHistoryRecordData));
 
 			// Grab the first Current Data Record

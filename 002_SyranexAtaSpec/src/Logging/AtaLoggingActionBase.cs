@@ -149,7 +149,12 @@ namespace Syranex.Ata.Spec.Logging
 		{
 			// Takes TEI entries, each "Tei Value", and joins them with TeiDelimiter. Only part
 			// history records are wrapped in braces, so records concatenated in one cell stay
-			// apart, e.g. "{A 1*B 2}{A 3}".
+			// apart, e.g. "{A 1*B 2}{A 3}". No record (null) gives an empty cell.
+			if (record == null)
+			{
+				return string.Empty;
+			}
+
 			if (record.Type != RecordType.PartHistory)
 			{
 				var recordString = string.Join(TeiDelimiter, record.Content.Select(teiData => teiData.Tei + " " + teiData.Value));

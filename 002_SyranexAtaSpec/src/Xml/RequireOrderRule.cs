@@ -24,7 +24,8 @@ namespace Syranex.Ata.Spec.Xml
         {
             requireOrderRuleElement.CheckName("RequireOrderRule");
             // List order follows the attribute text, so "A,B,C" means A before B before C.
-            TeiOrder = requireOrderRuleElement.GetAttributeValue<string>("TeiOrder")?.Split(',').ToList();
+            // An absent attribute, as Serialize writes for an empty list, reads as an empty list.
+            TeiOrder = requireOrderRuleElement.GetAttributeValueOrDefault<string>("TeiOrder")?.Split(',').ToList() ?? new List<string>();
         }
 
         public XElement Serialize()

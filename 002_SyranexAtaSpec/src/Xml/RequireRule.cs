@@ -27,9 +27,8 @@ namespace Syranex.Ata.Spec.Xml
         {
             requireRuleElement.CheckName("RequireRule");
 
-            // Teis becomes null when the attribute is absent, and Serialize would then fail while
-            // enumerating it.
-            Teis = requireRuleElement.GetAttributeValue<string>("Teis")?.Split(',').ToList();
+            // An absent attribute, as Serialize writes for an empty list, reads as an empty list.
+            Teis = requireRuleElement.GetAttributeValueOrDefault<string>("Teis")?.Split(',').ToList() ?? new List<string>();
 
             // IgnoreWhenEmpty stays null unless the attribute is present, so an unset value is
             // distinguishable from false.

@@ -26,17 +26,15 @@ namespace Syranex.Ata.Spec.Xml
         {
             uniqueRuleElement.CheckName("UniqueRule");
 
-            // An absent attribute defaults to an empty string, and splitting that yields one empty
-            // entry, not an empty list.
-            Exclusions = uniqueRuleElement.GetAttributeValueOrDefault<string>("Exclusions", string.Empty).Split(',').ToList();
+            // An absent attribute, as Serialize writes for an empty list, reads as an empty list.
+            Exclusions = uniqueRuleElement.GetAttributeValueOrDefault<string>("Exclusions")?.Split(',').ToList() ?? new List<string>();
         }
 
         public XElement Serialize()
         {
             var uniqueRuleElement = new XElement("UniqueRule");
 
-            // A lone empty entry joins to "," whose Substring(1) is "", so the attribute is
-            // written with an empty value.
+            // An empty list writes no Exclusions attribute.
             var exclusions = "";
             foreach (var exclusion in Exclusions)
             {

@@ -25,7 +25,10 @@ namespace Syranex.Ata.Spec.Validation.TagRules
                 return result;
 
             // Otherwise, we should expect a CRC layout.
-            var record = tagData.Records.First();
+            // A tag with no record has no content to check; RequireRecordRule reports the missing record.
+            var record = tagData.Records.FirstOrDefault();
+            if (record == null)
+                return result;
 
             uint dataLength = tagData.TableOfContents.HeaderSize;
             // Unsigned subtraction: if HeaderSize exceeds AtaMemorySize the result wraps to a very
