@@ -33,7 +33,7 @@ namespace Syranex.Ata.Validator.AtaValidatorSettings
             var modelFile = string.IsNullOrWhiteSpace(_validatorSettings.ConfigurationFile) ? @"Files/AtaModel.xml" : _validatorSettings.ConfigurationFile;
             try
             {
-                using (var fs = new FileStream(modelFile, FileMode.Open))
+                using (var fs = new FileStream(modelFile, FileMode.Open, FileAccess.Read))
                 {
                     var document = XDocument.Load(fs);
                     AtaModel = serializer.Deserialize(document);

@@ -244,10 +244,6 @@ namespace Syranex.Ata.Validator.TagViewer {
             var progressVm = new ValidationProgressViewModel(cts);
             _interactionService.PushModal(progressVm);
 
-            // Clearing IsVerified re-enables Verify/Reject for the new read, since a tag may be
-            // re-read after a decision.
-            IsVerified = false;
-
             // Use this to prevent the UI from locking up while we read.
             await Task.Run(() => {
                 try {
@@ -262,7 +258,12 @@ namespace Syranex.Ata.Validator.TagViewer {
                     // null result here, so only cancellation reaches the catch below.
                     if (!TryValidateTag(progressVm, result, cts.Token)) {
                         MessageBox.Show("Unable to validate the tag.", "Error Message");
+                        return;
                     }
+
+                    // Clearing IsVerified re-enables Verify/Reject for the new read, since a tag may be
+                    // re-read after a decision; a failed re-read leaves the earlier decision standing.
+                    IsVerified = false;
                 }
                 catch (OperationCanceledException) {
                     Logger.Info("Read/Validate tag task was canceled.");

@@ -253,7 +253,7 @@ namespace Syranex.Ata.Validator.ViewModels
         {
             // Only .xml files are offered; a chosen file goes through the ConfigurationFile
             // setter, which loads it right away.
-            var dialog = new OpenFileDialog
+            using var dialog = new OpenFileDialog
             {
                 Filter = "Ata Configuration Files|*.xml",
                 Title = "Select a Configuration File"
