@@ -224,11 +224,14 @@ namespace MelroRia.Presentation.Behaviors
 
             var list = new List<FrameworkElement>();
             int i = 0;
-            // Containers are looked up by index for each source item. A ListViewItem is expected,
-            // and an item without a generated container adds null to the list.
-            foreach (var item in control.ItemsSource)
+            // Containers are looked up by index for each item, whether from ItemsSource or added
+            // directly. An item without a generated container yet is left out.
+            foreach (var item in control.Items)
             {
-                list.Add((ListViewItem)control.ItemContainerGenerator.ContainerFromIndex(i));
+                if (control.ItemContainerGenerator.ContainerFromIndex(i) is FrameworkElement itemContainer)
+                {
+                    list.Add(itemContainer);
+                }
                 i++;
             }
 

@@ -207,9 +207,9 @@ namespace MelroRia.Presentation.Controls.WpfMessageBox
         /// <param name="owner"></param>
         private void InitializeOwner(object owner)
         {
-            // The owner is resolved in this order: a WPF Window, a non-zero IntPtr handle,
-            // Application.Current.MainWindow, then the process main window handle. Any other owner
-            // type, and IntPtr.Zero, falls through to the fallbacks.
+            // The owner is resolved in this order: a WPF Window, a non-zero IntPtr handle or
+            // IWin32Window handle, Application.Current.MainWindow, then the process main window
+            // handle. Any other owner type, and IntPtr.Zero, falls through to the fallbacks.
             var window = owner as Window;
             if (window != null)
             {
@@ -220,6 +220,11 @@ namespace MelroRia.Presentation.Controls.WpfMessageBox
             // A native owner handle is set through the wrapper, because the WPF Owner property
             // only accepts a Window.
             var nativeWindow = new NativeWindowWrapper(this);
+
+            if (owner is System.Windows.Interop.IWin32Window win32Owner)
+            {
+                owner = win32Owner.Handle;
+            }
 
             //if owner passed by user is not null then set it as owner
             if (owner is IntPtr)
