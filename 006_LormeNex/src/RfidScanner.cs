@@ -283,6 +283,11 @@ namespace LormeNex
             {
                 throw new Exception("Failed to write EPC, EPC bank was permalocked");
             }
+
+            if (!command.Response.IsSuccessful)
+            {
+                throw new Exception("Failed to write EPC");
+            }
         }
 
         /// <summary>
@@ -314,6 +319,11 @@ namespace LormeNex
             if (response?.TransponderBackscatterErrorCode == TransponderBackscatterErrorCode.PermaLocked)
             {
                 throw new Exception("Failed to write to Reserved Bank, Reserved bank was permalocked");
+            }
+
+            if (!command.Response.IsSuccessful)
+            {
+                throw new Exception("Failed to write to Reserved Bank");
             }
         }
 
@@ -347,6 +357,11 @@ namespace LormeNex
             {
                 throw new Exception("Failed to write to User Bank, User bank was permalocked");
             }
+
+            if (!command.Response.IsSuccessful)
+            {
+                throw new Exception("Failed to write to User Bank");
+            }
         }
 
         /// <summary>
@@ -378,6 +393,11 @@ namespace LormeNex
             if (response?.TransponderBackscatterErrorCode == TransponderBackscatterErrorCode.PermaLocked)
             {
                 throw new Exception("Failed to write to TID Bank, TID bank was permalocked");
+            }
+
+            if (!command.Response.IsSuccessful)
+            {
+                throw new Exception("Failed to write to TID Bank");
             }
         }
 

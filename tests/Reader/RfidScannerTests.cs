@@ -83,13 +83,14 @@ namespace Syranex.Tests.Reader
         }
 
         [Fact]
-        public void WriteToUserBank_ThrowsForAPermalockedWord()
+        public void WriteToUserBank_ThrowsForAPermalockedWordOrNoMatchingTag()
         {
             using var scanner = Connected();
 
             var ex = Assert.Throws<Exception>(() => scanner.WriteToUserBank(EpcA, 4, new byte[] { 1, 2, 3, 4 }));
             Assert.Equal("Failed to write to User Bank, User bank was permalocked", ex.Message);
             Assert.Equal(UserA.Skip(8).Take(4).ToArray(), scanner.GetUserBank(EpcA, 4, 2));
+            Assert.Equal("Failed to write to User Bank", Assert.Throws<Exception>(() => scanner.WriteToUserBank("3B00FFFF", 0, new byte[] { 1, 2 })).Message);
         }
 
         [Fact]
