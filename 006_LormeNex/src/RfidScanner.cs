@@ -228,8 +228,6 @@ namespace LormeNex
         /// <returns>The EPCs returned by the scanner.</returns>
         public IEnumerable<string> LockEpcBank(string epcMask)
         {
-            var responder = new LockCommand().Responder;
-
             var command = new LockCommand()
             {
                 OutputPower = InventoryPower,
