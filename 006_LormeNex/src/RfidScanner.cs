@@ -420,22 +420,22 @@ namespace LormeNex
 
             var sb = new StringBuilder();
             var end = start + length;
-            var x = start;
+            var offset = start;
             var failures = 0;
 
-            while ( x < end )
+            while ( offset < end )
             {
                 // The range is split into chunks of at most 250. For example, start 0 and length
-                // 600 read 250 at 0, 250 at 250 and 100 at 500. x then reaches 750, which ends the
+                // 600 read 250 at 0, 250 at 250 and 100 at 500. offset then reaches 750, which ends the
                 // loop.
-                var len = x + maxBytesReadPerCycle > end ? end - x : maxBytesReadPerCycle;
+                var len = offset + maxBytesReadPerCycle > end ? end - offset : maxBytesReadPerCycle;
 
                 var command = new ReadTransponderCommand
                 {
                     AccessPassword = "",
                     Bank = bank,
                     Length = len,
-                    Offset = x
+                    Offset = offset
                 };
 
                 if (epcMaskDataBlock != null)
@@ -465,12 +465,12 @@ namespace LormeNex
                 
                 var responseLine = command.Response.Response.FirstOrDefault(r => r.Header == "RD");
 
-                // x only moves on when an RD line arrives, so the chunks are appended in address
+                // offset only moves on when an RD line arrives, so the chunks are appended in address
                 // order with no gaps.
                 if (responseLine != null)
                 {
                     sb.Append(responseLine.Value);
-                    x = x + maxBytesReadPerCycle;
+                    offset = offset + maxBytesReadPerCycle;
                 }
             }
 
