@@ -235,7 +235,7 @@ namespace Syranex.Licensing.Models
                     return null;
                 }
 
-                var data = new RegistrationData
+                return new RegistrationData
                 {
                     Company = infoCheck.Company,
                     FirstName = infoCheck.FirstName,
@@ -250,7 +250,6 @@ namespace Syranex.Licensing.Models
                     Fax = infoCheck.Fax.ToString(System.Globalization.CultureInfo.InvariantCulture),
                     Email = infoCheck.Email
                 };
-                return data;
             }
         }
 
