@@ -11,7 +11,7 @@ namespace Syranex.Logging.Basic
         /// Singleton instance of <see cref="NoOpLogger"/>.
         /// </summary>
         public static readonly NoOpLogger Default = new NoOpLogger();
-        #region ILogger Members
+        #region ILog Members
 
         /// <inheritdoc />
         public void Trace(object message)
