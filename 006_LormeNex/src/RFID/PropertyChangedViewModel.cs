@@ -8,10 +8,7 @@ namespace LormeNex.RFID
 
         protected virtual void OnPropertyChanged(string propertyName)
         {
-            // The local copy means the null check and the call use the same delegate even if a
-            // handler is removed meanwhile.
-            var handler = PropertyChanged;
-            handler?.Invoke(this, new PropertyChangedEventArgs(propertyName));
+            PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
         }
     }
 }
