@@ -66,16 +66,16 @@ namespace MelroRia.Presentation.Behaviors
             var xaml = string.Format("<TextBlock>{0}</TextBlock>", newValue);
             using (var stream = new MemoryStream(Encoding.UTF8.GetBytes(xaml)))
             {
-                var c = new ParserContext();
+                var parserContext = new ParserContext();
                 // Preserve keeps spaces between and inside runs that XAML would otherwise
                 // collapse.
-                c.XmlSpace = "preserve";
+                parserContext.XmlSpace = "preserve";
                 // The empty prefix lets the fragment's elements be written without namespace
                 // declarations.
-                c.XmlnsDictionary.Add("", "http://schemas.microsoft.com/winfx/2006/xaml/presentation");
-                c.XmlnsDictionary.Add("w", "clr-namespace:MelroRia.Presentation;assembly=MelroRia.Presentation");
+                parserContext.XmlnsDictionary.Add("", "http://schemas.microsoft.com/winfx/2006/xaml/presentation");
+                parserContext.XmlnsDictionary.Add("w", "clr-namespace:MelroRia.Presentation;assembly=MelroRia.Presentation");
 
-                var textBlockFromFormattedString = (TextBlock)XamlReader.Load(stream, c);
+                var textBlockFromFormattedString = (TextBlock)XamlReader.Load(stream, parserContext);
                 // The inlines are copied to an array first, because adding each one to the target
                 // moves it out of the parsed collection.
                 foreach (var inline in textBlockFromFormattedString.Inlines.ToArray())
