@@ -53,12 +53,12 @@ namespace MelroRia.Presentation.Controls.ProgressBar_Control
             SetPosition(C8, offset, 8, step);
         }
 
-        private void SetPosition(Ellipse ellipse, double offset, double posOffSet, double step)
+        private void SetPosition(Ellipse ellipse, double offset, double slot, double step)
         {
             // Offset π puts C0 at sin 0 and cos −1, giving Left 25 and Top 0, the top. Radius 25
             // is taken around (25,25).
-            ellipse.SetValue(Canvas.LeftProperty, 25 + (Math.Sin(offset + (posOffSet * step)) * 25));
-            ellipse.SetValue(Canvas.TopProperty, 25 + (Math.Cos(offset + (posOffSet * step)) * 25));
+            ellipse.SetValue(Canvas.LeftProperty, 25 + (Math.Sin(offset + (slot * step)) * 25));
+            ellipse.SetValue(Canvas.TopProperty, 25 + (Math.Cos(offset + (slot * step)) * 25));
         }
 
         void HandleUnloaded(object sender, RoutedEventArgs e)
