@@ -11,7 +11,7 @@ using MelroRia.Presentation.Native;
 namespace MelroRia.Presentation.Controls.WpfMessageBox
 {
     /// <summary>
-    /// Interaction logic for MessageBox.xaml
+    /// Interaction logic for WpfMessageBox.xaml
     /// </summary>
     public partial class WpfMessageBox
     {
@@ -229,10 +229,10 @@ namespace MelroRia.Presentation.Controls.WpfMessageBox
             //if owner passed by user is not null then set it as owner
             if (owner is IntPtr)
             {
-                var ownerDialog = (IntPtr)owner;
-                if (ownerDialog != IntPtr.Zero)
+                var ownerHandle = (IntPtr)owner;
+                if (ownerHandle != IntPtr.Zero)
                 {
-                    nativeWindow.Owner = ownerDialog;
+                    nativeWindow.Owner = ownerHandle;
                     return;
                 }
             }
