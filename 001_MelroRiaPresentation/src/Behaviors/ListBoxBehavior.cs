@@ -29,9 +29,7 @@ namespace MelroRia.Presentation.Behaviors
             var listBox = s as ListBox;
             if (listBox != null)
             {
-                bool newValue = (bool)e.NewValue;
-
-                if (newValue)
+                if ((bool)e.NewValue)
                 {
                     // The handler is removed before it is added, so setting true twice still
                     // attaches it only once.

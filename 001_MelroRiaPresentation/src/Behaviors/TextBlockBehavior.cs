@@ -46,8 +46,7 @@ namespace MelroRia.Presentation.Behaviors
         }
         public static StringBuilder AppendFormattedNewLine(this StringBuilder builder)
         {
-            var linebreak = new LineBreak();
-            builder.Append(XamlWriter.Save(linebreak));
+            builder.Append(XamlWriter.Save(new LineBreak()));
             return builder;
         }
 
