@@ -51,10 +51,10 @@ namespace Syranex.Ata.Spec.Xml
                 Records.Add(new Record(recordElement));
             }
 
-            var vre = tagElement.Element("ValidationRules");
-            if (vre != null)
+            var validationRulesElement = tagElement.Element("ValidationRules");
+            if (validationRulesElement != null)
             {
-                foreach (var validationRule in vre.Elements())
+                foreach (var validationRule in validationRulesElement.Elements())
                 {
                     // Each child of ValidationRules goes through the factory, which picks the rule
                     // type from the element name.

@@ -65,14 +65,14 @@ namespace Syranex.Ata.Spec.Xml
             }
             // Only direct WorkflowTei children are taken; ActionWorkflowTei has a different
             // element name and is read separately below.
-            foreach (var children in workflowElement.Elements("WorkflowTei"))
+            foreach (var workflowTeiElement in workflowElement.Elements("WorkflowTei"))
             {
-                WorkflowTeis.Add(new WorkflowTei(children));
+                WorkflowTeis.Add(new WorkflowTei(workflowTeiElement));
             }
             // Child workflows are read recursively, so the depth of nesting follows the XML.
-            foreach (var children in workflowElement.Elements("Workflow"))
+            foreach (var childElement in workflowElement.Elements("Workflow"))
             {
-                Children.Add(new Workflow(children));
+                Children.Add(new Workflow(childElement));
             }
             if (workflowElement.Element("ActionWorkflowTei") != null)
             {
@@ -98,13 +98,13 @@ namespace Syranex.Ata.Spec.Xml
             }
             // Children are written before WorkflowTeis; reading selects by element name, so this
             // order doesn't change what is read back.
-            foreach (var children in Children)
+            foreach (var child in Children)
             {
-                result.Add(children.Serialize());
+                result.Add(child.Serialize());
             }
-            foreach (var wte in WorkflowTeis)
+            foreach (var workflowTei in WorkflowTeis)
             {
-                result.Add(wte.Serialize());
+                result.Add(workflowTei.Serialize());
             }
             if (ActionWorkflowTei != null)
             {

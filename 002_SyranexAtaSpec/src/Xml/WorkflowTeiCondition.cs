@@ -32,9 +32,9 @@ namespace Syranex.Ata.Spec.Xml
             Value = workflowTeiConditionElement.GetAttributeValueOrDefault<string>("Value");
             Description = workflowTeiConditionElement.GetAttributeValueOrDefault<string>("Description");
             // Only WorkflowTei children are read; any other children of a Condition are ignored.
-            foreach (var weti in workflowTeiConditionElement.Elements("WorkflowTei"))
+            foreach (var workflowTeiElement in workflowTeiConditionElement.Elements("WorkflowTei"))
             {
-                Teis.Add(new WorkflowTei(weti));
+                Teis.Add(new WorkflowTei(workflowTeiElement));
             }
         }
 
@@ -43,9 +43,9 @@ namespace Syranex.Ata.Spec.Xml
             var result = new XElement("Condition");
             result.SetAttributeValue("Value", Value);
             result.SetAttributeValue("Description", Description);
-            foreach (var wte in Teis)
+            foreach (var workflowTei in Teis)
             {
-                result.Add(wte.Serialize());
+                result.Add(workflowTei.Serialize());
             }
             return result;
         }
