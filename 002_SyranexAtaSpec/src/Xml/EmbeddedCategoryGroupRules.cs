@@ -38,12 +38,12 @@ namespace Syranex.Ata.Spec.Xml
         public XElement Serialize()
         {
             // Writes an empty element when the list is empty.
-            XElement unitSetRules = new XElement("EmbeddedCategoryGroupRules");
+            XElement embeddedCategoryGroupRulesElement = new XElement("EmbeddedCategoryGroupRules");
             foreach (EmbeddedCategoryGroupRule rule in this)
             {
-                unitSetRules.Add(rule.Serialize());
+                embeddedCategoryGroupRulesElement.Add(rule.Serialize());
             }
-            return unitSetRules;
+            return embeddedCategoryGroupRulesElement;
         }
     }
 }

@@ -10,27 +10,27 @@ namespace Syranex.Ata.Spec.Xml
     /// </summary>
     public class EmbeddedLifePartDataRule : IRecordValidationRule
     {
-        public EmbeddedLifePartDataRule(XElement uniqueRuleElement = null)
+        public EmbeddedLifePartDataRule(XElement embeddedLifePartDataRuleElement = null)
         {
             Exclusions = new List<string>();
 
-            if (uniqueRuleElement != null)
+            if (embeddedLifePartDataRuleElement != null)
             {
-                Deserialize(uniqueRuleElement);
+                Deserialize(embeddedLifePartDataRuleElement);
             }
         }
 
-        private void Deserialize(XElement uniqueRuleElement)
+        private void Deserialize(XElement embeddedLifePartDataRuleElement)
         {
-            uniqueRuleElement.CheckName("EmbeddedLifePartDataRule");
+            embeddedLifePartDataRuleElement.CheckName("EmbeddedLifePartDataRule");
             // A missing attribute still yields one empty entry, because Split on an empty string
             // returns [""].
-            Exclusions = uniqueRuleElement.GetAttributeValueOrDefault<string>("Exclusions", string.Empty).Split(',').ToList();
+            Exclusions = embeddedLifePartDataRuleElement.GetAttributeValueOrDefault<string>("Exclusions", string.Empty).Split(',').ToList();
         }
 
         public XElement Serialize()
         {
-            var uniqueRuleElement = new XElement("EmbeddedLifePartDataRule");
+            var embeddedLifePartDataRuleElement = new XElement("EmbeddedLifePartDataRule");
 
             // A list holding only "" builds "," and so writes an empty Exclusions attribute rather
             // than omitting it.
@@ -41,10 +41,10 @@ namespace Syranex.Ata.Spec.Xml
             }
             if (ex != "")
             {
-                uniqueRuleElement.SetAttributeValue("Exclusions", ex.Substring(1));
+                embeddedLifePartDataRuleElement.SetAttributeValue("Exclusions", ex.Substring(1));
             }
 
-            return uniqueRuleElement;
+            return embeddedLifePartDataRuleElement;
         }
 
         public List<string> Exclusions { get; set; }

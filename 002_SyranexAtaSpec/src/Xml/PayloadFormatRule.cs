@@ -16,9 +16,9 @@ namespace Syranex.Ata.Spec.Xml
             }
         }
 
-        private void Deserialize(XElement payloadFormatRuleElementElement)
+        private void Deserialize(XElement payloadFormatRuleElement)
         {
-            payloadFormatRuleElementElement.CheckName("PayloadFormatRule");
+            payloadFormatRuleElement.CheckName("PayloadFormatRule");
         }
 
         public XElement Serialize()

@@ -33,14 +33,14 @@ namespace Syranex.Ata.Spec.Xml
             var requireOrderRuleElement = new XElement("RequireOrderRule");
 
             // Joins the keys back with commas. An empty sequence writes no TeiOrder attribute.
-            string ex = "";
-            foreach (string e in TeiOrder)
+            string teiOrder = "";
+            foreach (string tei in TeiOrder)
             {
-                ex += "," + e;
+                teiOrder += "," + tei;
             }
-            if (ex != "")
+            if (teiOrder != "")
             {
-                requireOrderRuleElement.SetAttributeValue("TeiOrder", ex.Substring(1));
+                requireOrderRuleElement.SetAttributeValue("TeiOrder", teiOrder.Substring(1));
             }
 
             return requireOrderRuleElement;
