@@ -13,8 +13,7 @@ namespace Syranex.Ata.Spec.Extensions
 			var epcSerializer = new EpcSerializer();
 
 			var rawEpc = epcSerializer.Serialize(epc);
-			var hexString = rawEpc.AsHexString();
-			return hexString;
+			return rawEpc.AsHexString();
 		}
 	}
 }

@@ -38,8 +38,7 @@ namespace Syranex.Ata.Spec.Extensions
 		{
 		    // BitConverter gives "0A-FF". Removing the dashes gives "0AFF", in uppercase with two
 		    // digits per byte.
-		    var result = BitConverter.ToString(rawData).Replace("-", string.Empty);
-		    return result;
+		    return BitConverter.ToString(rawData).Replace("-", string.Empty);
 		}
 	}
 }

@@ -17,8 +17,7 @@ namespace Syranex.Ata.Spec.Extensions
 			// Entries are joined with "*" and end with a NUL terminator, so the length counts one
 			// extra character. For example [A 1] gives "A 1*" without the star, plus "\0", which
 			// is 4 characters.
-			var str = string.Join("*", entries.Select(e => $"{e.Tei} {e.Value}")) + "\0";
-			return str;
+			return string.Join("*", entries.Select(e => $"{e.Tei} {e.Value}")) + "\0";
 		}
 
 		public static TagProfile Find(this IEnumerable<TagProfile> profiles, TidData tid)

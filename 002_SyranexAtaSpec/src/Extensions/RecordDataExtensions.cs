@@ -17,8 +17,7 @@ namespace Syranex.Ata.Spec.Extensions
 			// whole words, plus 1.
 			var headerSize = record.CalculateHeaderSize();
 
-			var teiString = record.Content.AsTeiString();
-			var teiSize = teiString.Length;
+			var teiSize = record.Content.AsTeiString().Length;
 
 			if (record.Descriptor.TextEncoding == TextEncodingType.Ascii6Bit)
 			{
@@ -33,8 +32,7 @@ namespace Syranex.Ata.Spec.Extensions
 			}
 			// Example: header 2, TEI 7 bytes rounded to 8, which is 4 words. The result is 2 + 4 +
 			// 1 = 7.
-			var minimumSize = (ushort) ((ushort) (headerSize + (ushort) (teiSize / 2)) + 1);
-			return minimumSize;
+			return (ushort) (headerSize + teiSize / 2 + 1);
 		}
 
 		/// <summary>

@@ -21,11 +21,9 @@ namespace Syranex.Ata.Spec.Extensions
 		{
 			// Returns -1 when the object has no line info. An XObject only carries line info when
 			// the document was loaded with line info kept.
-			var lineNumber = element is IXmlLineInfo info
+			return element is IXmlLineInfo info
 				  ? info.LineNumber
 				  : -1;
-
-			return lineNumber;
 		}
 
 		/// <summary>
@@ -53,9 +51,7 @@ namespace Syranex.Ata.Spec.Extensions
 			var attribute = element.Attribute(name) ?? throw new XmlParsingException($"{element.Name} doesn't have required attribute [{name}].", element.GetLineNumber());
 			try
 			{
-				var result = Parse<T>(attribute.Value);
-
-				return result;
+				return Parse<T>(attribute.Value);
 			}
 			catch (Exception ex)
 			{
@@ -97,8 +93,7 @@ namespace Syranex.Ata.Spec.Extensions
 
 			try
 			{
-				var result = Parse<T>(attribute.Value);
-				return result;
+				return Parse<T>(attribute.Value);
 			}
 			catch (Exception ex)
 			{
@@ -125,9 +120,7 @@ namespace Syranex.Ata.Spec.Extensions
 			{
 				// Value joins all the descendant text of the element, not just its own direct
 				// text.
-				var result = Parse<T>(element.Value);
-
-				return result;
+				return Parse<T>(element.Value);
 			}
 			catch (Exception ex)
 			{

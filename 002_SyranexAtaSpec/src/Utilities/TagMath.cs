@@ -116,8 +116,7 @@ namespace Syranex.Ata.Spec.Utilities
         {
             var header = cache[toc.Header];
             var firstRecord = cache[records.First()];
-            var result = header.Concat(firstRecord);
-            return result.ToArray();
+            return header.Concat(firstRecord).ToArray();
         }
     }
 }
