@@ -20,7 +20,7 @@ namespace Syranex.Ata.Spec.Validation.RecordRules
 
         public RecordValidation Validate(RecordData recordData)
         {
-            var errors = new List<Duder>();
+            var errors = new List<EmbeddedLifePartDataRuleError>();
             // The structure is checked before the ELP test, but its errors are discarded when
             // there is no ELP.
             ValidateStructure(recordData, errors);
@@ -95,7 +95,7 @@ namespace Syranex.Ata.Spec.Validation.RecordRules
             }
         }
 
-        private void ValidateSection(RecordData elpSection, List<Duder> errors)
+        private void ValidateSection(RecordData elpSection, List<EmbeddedLifePartDataRuleError> errors)
         {
             // First throws if a section has no ECG; the structure check is what keeps that from
             // happening.
@@ -110,7 +110,7 @@ namespace Syranex.Ata.Spec.Validation.RecordRules
             {
                 if (!elpSection.Content.Any(x => x.Tei.Equals(mandatory)))
                 {
-                    errors.Add(new Duder
+                    errors.Add(new EmbeddedLifePartDataRuleError
                     {
                         RecordEntry = ecgEntry,
                         ErrorString =
@@ -133,7 +133,7 @@ namespace Syranex.Ata.Spec.Validation.RecordRules
             // An empty AtLeastOne list never raises this error.
             if (!containsAtleastOne && rule.AtLeastOne.Any())
             {
-                errors.Add(new Duder { RecordEntry = ecgEntry, ErrorString = "At least one of the at least one teis was not found" });
+                errors.Add(new EmbeddedLifePartDataRuleError { RecordEntry = ecgEntry, ErrorString = "At least one of the at least one teis was not found" });
             }
 
             var allSpecifiedItems = rule.Mandatory.Union(rule.Optional).Union(rule.AtLeastOne).ToList();
@@ -144,12 +144,12 @@ namespace Syranex.Ata.Spec.Validation.RecordRules
                 var entry = elpSection.Content[i];
                 if (!allSpecifiedItems.Contains(entry.Tei))
                 {
-                    errors.Add(new Duder { RecordEntry = entry, ErrorString = $"TEI: {entry.Tei} is not defined in the rule for category: {rule.Category}" });
+                    errors.Add(new EmbeddedLifePartDataRuleError { RecordEntry = entry, ErrorString = $"TEI: {entry.Tei} is not defined in the rule for category: {rule.Category}" });
                 }
             }
         }
 
-        private void ValidateStructure(RecordData recordData, List<Duder> errors)
+        private void ValidateStructure(RecordData recordData, List<EmbeddedLifePartDataRuleError> errors)
         {
             // ELP values must run 1, 2, 3 and so on in record order.
             var currentIndex = 1;
@@ -162,14 +162,14 @@ namespace Syranex.Ata.Spec.Validation.RecordRules
                     // Two ELPs in a row mean the first has no ECG.
                     if (wasLastTeiElp)
                     {
-                        errors.Add(new Duder { RecordEntry = data, ErrorString = $"Expected: ECG Tei, Found: {data.Tei}" });
+                        errors.Add(new EmbeddedLifePartDataRuleError { RecordEntry = data, ErrorString = $"Expected: ECG Tei, Found: {data.Tei}" });
                     }
 
                     wasLastTeiElp = true;
 
                     if (!data.Value.Equals(currentIndex.ToString()))
                     {
-                        errors.Add(new Duder { RecordEntry = data, ErrorString = $"Incorrect ELP index.  Expected: {currentIndex}, Found: {data.Value}" });
+                        errors.Add(new EmbeddedLifePartDataRuleError { RecordEntry = data, ErrorString = $"Incorrect ELP index.  Expected: {currentIndex}, Found: {data.Value}" });
                     }
 
                     currentIndex++;
@@ -180,7 +180,7 @@ namespace Syranex.Ata.Spec.Validation.RecordRules
                     // error.
                     if (!wasLastTeiElp)
                     {
-                        errors.Add(new Duder { RecordEntry = data, ErrorString = "ECG Tei found not following an ELP Tei" });
+                        errors.Add(new EmbeddedLifePartDataRuleError { RecordEntry = data, ErrorString = "ECG Tei found not following an ELP Tei" });
                     }
 
                     wasLastTeiElp = false;
@@ -190,19 +190,19 @@ namespace Syranex.Ata.Spec.Validation.RecordRules
                     {
                         if (Rules.FirstOrDefault(x => x.Category == category) == null)
                         {
-                            errors.Add(new Duder { RecordEntry = data, ErrorString = $"No rule found for ECG Category: {data.Value}" });
+                            errors.Add(new EmbeddedLifePartDataRuleError { RecordEntry = data, ErrorString = $"No rule found for ECG Category: {data.Value}" });
                         }
                     }
                     else
                     {
-                        errors.Add(new Duder { RecordEntry = data, ErrorString = $"ECG Category: {data.Value} is not an integer" });
+                        errors.Add(new EmbeddedLifePartDataRuleError { RecordEntry = data, ErrorString = $"ECG Category: {data.Value} is not an integer" });
                     }
                 }
                 else
                 {
                     if (wasLastTeiElp)
                     {
-                        errors.Add(new Duder { RecordEntry = data, ErrorString = $"Expected: ECG Tei, Found: {data.Tei}" });
+                        errors.Add(new EmbeddedLifePartDataRuleError { RecordEntry = data, ErrorString = $"Expected: ECG Tei, Found: {data.Tei}" });
                     }
                 }
             }
@@ -210,7 +210,7 @@ namespace Syranex.Ata.Spec.Validation.RecordRules
             // A record ending in ELP lacks its ECG; this error has no entry to point at.
             if (wasLastTeiElp)
             {
-                errors.Add(new Duder { RecordEntry = null, ErrorString = $"Expected: ECG Tei, but no others found" });
+                errors.Add(new EmbeddedLifePartDataRuleError { RecordEntry = null, ErrorString = $"Expected: ECG Tei, but no others found" });
             }
         }
 
@@ -220,7 +220,7 @@ namespace Syranex.Ata.Spec.Validation.RecordRules
         }
     }
 
-    public class Duder
+    public class EmbeddedLifePartDataRuleError
     {
         public RecordEntry RecordEntry;
         public string ErrorString;
