@@ -54,12 +54,12 @@ namespace Syranex.Ata.Spec.Validation
         /// </summary>
         public IEnumerable<string> GetErrors(RecordEntry tei)
         {
-            var linqResults = _constraintResults
+            var constraintErrors = _constraintResults
                 .SelectMany(r => r.RecordEntryErrorsList)
                 .Where(r => r.RecordEntry == tei)
                 .SelectMany(r => r.Errors);
             var teisResults = TeiErrors.Where(e => e.Tei == tei.Tei).SelectMany(e => e.Errors);
-            return linqResults.Concat(teisResults);
+            return constraintErrors.Concat(teisResults);
         }
 
         /// <summary>

@@ -51,9 +51,9 @@ namespace Syranex.Ata.Spec.Validation.RecordRules
 
         public RecordValidation Validate(Data.RecordData recordData)
         {
-            var x = GetScopedRecords(recordData).ToArray();
+            var entryGroups = GetScopedRecords(recordData).ToArray();
             // A sub-validation with a null error list contributes no errors.
-            var errors = x.SelectMany(g => Validate(recordData, g).RecordEntryErrorsList ?? Enumerable.Empty<RecordEntryErrors>());
+            var errors = entryGroups.SelectMany(g => Validate(recordData, g).RecordEntryErrorsList ?? Enumerable.Empty<RecordEntryErrors>());
 
             return new RecordValidation(recordData, errors);
         }

@@ -82,7 +82,7 @@ namespace Syranex.Ata.Spec.Validation.RecordRules
 
         private RecordValidation ValidateSection(Data.RecordData recordData)
         {
-            var matchingItemsEntriesEntries =
+            var matchingEntries =
                 recordData.Content
                     .Select(entry => entry)
                     .Where(tei => string.Equals(Key, tei.Tei))
@@ -90,9 +90,9 @@ namespace Syranex.Ata.Spec.Validation.RecordRules
 
             // With MaxNumberOfEntries 1, two Key entries in one section fail, while one in each of
             // two sections pass.
-            if (matchingItemsEntriesEntries.Count > MaxNumberOfEntries)
+            if (matchingEntries.Count > MaxNumberOfEntries)
             {
-                return new RecordValidation(recordData, matchingItemsEntriesEntries, new string[]
+                return new RecordValidation(recordData, matchingEntries, new string[]
                 {
                     string.Format(Properties.Resources.Validation_Tei_MultipleAllowedRule_ErrorFormat, MaxNumberOfEntries, Key)
                 });

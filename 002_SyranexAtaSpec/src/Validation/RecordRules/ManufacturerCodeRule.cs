@@ -15,18 +15,18 @@ namespace Syranex.Ata.Spec.Validation.RecordRules
         {
             // Counts how many of MFR and SPL appear at least once, so the result is 0, 1 or 2;
             // repeats of one tag still count as 1.
-            var mfrExists = new Dictionary<string, bool>{
+            var mfrSplCount = new Dictionary<string, bool>{
                     {"MFR", entries.Any(e => e.Tei == "MFR")},
                     {"SPL", entries.Any(e => e.Tei == "SPL")}
                 }.Count(p => p.Value);
 
             // Exactly one of MFR or SPL must be present; both or neither fails.
-            if (mfrExists > 1)
+            if (mfrSplCount > 1)
             {
                 return new RecordValidation(recordData, new[] { new RecordEntry { Tei = "MFR" }, new RecordEntry { Tei = "SPL" } }, Resources.Validation_Record_ManufacturerCodeRule_MfrSplBothExist);
             }
 
-            if (mfrExists == 0)
+            if (mfrSplCount == 0)
             {
                 return new RecordValidation(recordData, new[] { new RecordEntry { Tei = "MFR" }, new RecordEntry { Tei = "SPL" } }, Resources.Validation_Record_ManufacturerCodeRule_MfrOrSplMustExist);
             }
@@ -56,16 +56,16 @@ namespace Syranex.Ata.Spec.Validation.RecordRules
 
         protected override RecordValidation Validate(RecordData recordData, IEnumerable<RecordEntry> entries)
         {
-            var entriesWithMultipleTeis = entries
+            var matchingEntries = entries
                 .Select(entry => entry)
                 .Where(tei => string.Equals(Key, tei.Tei))
                 .ToList();
 
             // Fails only when the count is strictly greater, so MaxNumberOfEntries itself is
             // allowed; with zero, any occurrence fails.
-            if (entriesWithMultipleTeis.Count > MaxNumberOfEntries)
+            if (matchingEntries.Count > MaxNumberOfEntries)
             {
-                return new RecordValidation(recordData, entriesWithMultipleTeis,
+                return new RecordValidation(recordData, matchingEntries,
                     string.Format(Resources.Validation_Tei_MultipleAllowedRule_ErrorFormat, MaxNumberOfEntries, Key));
             }
 

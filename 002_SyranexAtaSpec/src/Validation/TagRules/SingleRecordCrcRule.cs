@@ -30,22 +30,22 @@ namespace Syranex.Ata.Spec.Validation.TagRules
             if (record == null)
                 return result;
 
-            uint dataLength = tagData.TableOfContents.HeaderSize;
+            uint headerSize = tagData.TableOfContents.HeaderSize;
             // Unsigned subtraction: if HeaderSize exceeds AtaMemorySize the result wraps to a very
             // large value.
-            uint crcLength = tagData.TableOfContents.AtaMemorySize - dataLength;
+            uint crcLength = tagData.TableOfContents.AtaMemorySize - headerSize;
 
             // Get the data length
             var encoded = AsciiEncoder.Encode(record.Content.AsTeiString(), 0);
             // Rounds the encoded length up to an even count, then halves it, e.g. 7 gives 4 and 8
             // gives 4.
-            var bytesPerTwoChars = ((encoded.Length + encoded.Length % 2)) / 2;
+            var encodedWordCount = ((encoded.Length + encoded.Length % 2)) / 2;
 
             // The calculated CRC length should take up the space remaining in the tag.
-            if (bytesPerTwoChars < crcLength)
+            if (encodedWordCount < crcLength)
                 result.AddError(record, string.Format(
                     Resources.Validation_Tag_SingleRecordCrcRule_CrcDoesNotExist,
-                    bytesPerTwoChars, crcLength));
+                    encodedWordCount, crcLength));
 
             return result;
         }
