@@ -209,11 +209,11 @@ namespace Syranex.Ata.Spec.Operations
 										.ToList();
 
 
-			var ranges2 = new Dictionary<int, int>();
+			var blockRanges = new Dictionary<int, int>();
 
 			// blockIndices always has an entry because the descriptor range is always added.
 			var currentIndex = blockIndices[0];
-			ranges2.Add(currentIndex, 1);
+			blockRanges.Add(currentIndex, 1);
 
 			for (var i = 1; i < blockIndices.Count; i++)
 			{
@@ -223,17 +223,17 @@ namespace Syranex.Ata.Spec.Operations
 				if (current - last > 1)
 				{
 					// This block is past the current range.
-					ranges2[current] = 1;
+					blockRanges[current] = 1;
 					currentIndex = current;
 				}
 				else
 				{
 					// Current block address is the last block in the range.
-					ranges2[currentIndex] = ranges2[currentIndex] + 1;
+					blockRanges[currentIndex] = blockRanges[currentIndex] + 1;
 				}
 			}
 
-			var result = ranges2
+			var result = blockRanges
 										.Select(kvp => new Range(kvp.Key, kvp.Value))
 										.SelectMany(range => range.Split(this.Client.MaxBlocksPerLock, true))
 										.Select(range => new LockBlockAction(this.Client, epcTidData, range.Start, range.Length));

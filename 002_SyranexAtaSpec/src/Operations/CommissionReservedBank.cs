@@ -21,7 +21,7 @@ namespace Syranex.Ata.Spec.Operations
 			_performLockActions = performLockActions;
 		}
 
-		public Task InvokeAsnyc(EpcTidData epcTidData, int bankSize, Action<RfidActionInfo> rfidCallback,
+		public Task InvokeAsync(EpcTidData epcTidData, int bankSize, Action<RfidActionInfo> rfidCallback,
 			CancellationToken cancellationToken)
 		{
 			var actions = this.BuildActions(epcTidData, bankSize);

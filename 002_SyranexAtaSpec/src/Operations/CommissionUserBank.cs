@@ -86,12 +86,12 @@ namespace Syranex.Ata.Spec.Operations
             {
                 // Four hex characters make one 16-bit word, so a 192-bit EPC (48 hex chars) counts
                 // as 12.
-                var epcBlockCount = data.Epc.AsHexString().Length / 4;
-                if (epcBlockCount > tagProfile.EpcBankSize)
+                var epcWordCount = data.Epc.AsHexString().Length / 4;
+                if (epcWordCount > tagProfile.EpcBankSize)
                 {
                     // Rounds the overflow up to whole allocation units, e.g. 3 words over the bank
                     // with an allocation size of 2 reserves 4.
-                    epcExtensionSize = (int)Math.Ceiling(((double)(epcBlockCount - tagProfile.EpcBankSize)) / tagProfile.EpcAllocationSize) * tagProfile.EpcAllocationSize;
+                    epcExtensionSize = (int)Math.Ceiling(((double)(epcWordCount - tagProfile.EpcBankSize)) / tagProfile.EpcAllocationSize) * tagProfile.EpcAllocationSize;
                 }
             }
 

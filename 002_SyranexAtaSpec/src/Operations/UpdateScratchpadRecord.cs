@@ -49,10 +49,10 @@ namespace Syranex.Ata.Spec.Operations
 
             // If an ACO entry remains but is not first, everything before it is removed so that it
             // leads the content.
-            var aco = record.Content.FindIndex(r => r.Tei == "ACO");
-            if (aco < 1)
+            var acoIndex = record.Content.FindIndex(r => r.Tei == "ACO");
+            if (acoIndex < 1)
                 return;
-            record.Content.RemoveRange(0, aco);
+            record.Content.RemoveRange(0, acoIndex);
         }
     }
 }
