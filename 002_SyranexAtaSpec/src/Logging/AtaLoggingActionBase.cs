@@ -157,8 +157,7 @@ namespace Syranex.Ata.Spec.Logging
 
 			if (record.Type != RecordType.PartHistory)
 			{
-				var recordString = string.Join(TeiDelimiter, record.Content.Select(teiData => teiData.Tei + " " + teiData.Value));
-				return recordString;
+				return string.Join(TeiDelimiter, record.Content.Select(teiData => teiData.Tei + " " + teiData.Value));
 			}
 
 			var content = string.Join(TeiDelimiter, record.Content.Select(tei => tei.Tei + " " + tei.Value));
@@ -179,8 +178,7 @@ namespace Syranex.Ata.Spec.Logging
 			if (entryCount <= 3)
 			{
 				// This is the standard string of the record data
-				var recordString = string.Join(TeiDelimiter, record.Content.Select(GenerateRecordEntryString));
-				return recordString;
+				return string.Join(TeiDelimiter, record.Content.Select(GenerateRecordEntryString));
 			}
 
 			// here we grab the latest 3 entries

@@ -109,9 +109,7 @@ namespace Syranex.Ata.Spec.Logging
 		/// <returns></returns>
 		private string GenerateErrorsString()
 		{
-			var errorsString = string.Join(TeiDelimiter, _errors);
-
-			return errorsString;
+			return string.Join(TeiDelimiter, _errors);
 		}
 	}
 }

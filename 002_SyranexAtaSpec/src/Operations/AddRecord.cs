@@ -233,11 +233,10 @@ namespace Syranex.Ata.Spec.Operations
 				}
 			}
 
-			var result = blockRanges
+			return blockRanges
 										.Select(kvp => new Range(kvp.Key, kvp.Value))
 										.SelectMany(range => range.Split(this.Client.MaxBlocksPerLock, true))
 										.Select(range => new LockBlockAction(this.Client, epcTidData, range.Start, range.Length));
-			return result;
 		}
 
 		private class WrittenObject

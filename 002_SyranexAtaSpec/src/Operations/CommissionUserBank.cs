@@ -290,9 +290,7 @@ namespace Syranex.Ata.Spec.Operations
                 var data = dataCache[record].Data;
                 // Each record's CRC covers all bytes but its last two, then is written into those
                 // two bytes.
-                var crc = CrcCalculator.ComputeChecksum(data.Take(data.Length - 2).ToArray());
-
-                record.Crc = crc;
+                record.Crc = CrcCalculator.ComputeChecksum(data.Take(data.Length - 2).ToArray());
 
                 data.SetUInt16(record.Crc, data.Length - 2);
             }

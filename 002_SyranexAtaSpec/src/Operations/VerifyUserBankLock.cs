@@ -154,13 +154,11 @@ namespace Syranex.Ata.Spec.Operations
 
         private ICollection<RfidActionWrapper> CreateActions(EpcTidData epcTidData, IDictionary<object, WrittenObject> dataCache)
         {
-            var actions = dataCache.Values
+            return dataCache.Values
                 .SelectMany(entry =>
                 {
                     return CreateWriteActions(Client, epcTidData, Bank.User, entry);
                 }).ToList();
-
-            return actions;
         }
 
         private static IEnumerable<RfidActionWrapper> CreateWriteActions(IRfidClient client, EpcTidData epcTidData, Bank bank, WrittenObject entry)

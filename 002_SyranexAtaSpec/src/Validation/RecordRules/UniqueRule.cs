@@ -32,8 +32,7 @@ namespace Syranex.Ata.Spec.Validation.RecordRules
             {
                 return RecordValidation.Success(recordData);
             }
-            var validation = new RecordValidation(recordData, invalidEntries, Resources.Validation_Record_UniqueRule_HighlanderError);
-            return validation;
+            return new RecordValidation(recordData, invalidEntries, Resources.Validation_Record_UniqueRule_HighlanderError);
         }
         /// <summary>
         /// The rule is treated as immutable after construction, so the same instance is returned.
