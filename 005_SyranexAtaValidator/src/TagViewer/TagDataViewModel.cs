@@ -36,7 +36,7 @@ namespace Syranex.Ata.Validator.TagViewer {
             _records = Data.Records.Select(record => new RecordViewModel(interactionService,
                 settings,
                 record,
-                readResult.GetCalculatedCrc((object)record),
+                readResult.GetCalculatedCrc(record),
                 validationResults,
                 Data.TableOfContents.TagFormat)).ToList();
 
@@ -57,7 +57,7 @@ namespace Syranex.Ata.Validator.TagViewer {
             TableOfContents = new TocViewModel(interactionService,
                 settings,
                 Data.TableOfContents,
-                readResult.GetCalculatedCrc((object)Data.TableOfContents),
+                readResult.GetCalculatedCrc(Data.TableOfContents),
                 validationResults.UserBankLockingValidation);
             // Null when the tag has no records.
             SelectedRecord = _records.FirstOrDefault();

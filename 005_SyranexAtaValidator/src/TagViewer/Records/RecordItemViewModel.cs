@@ -52,7 +52,7 @@ namespace Syranex.Ata.Validator.TagViewer.Records
                         .Concat(validationResult.TeiErrors.Select(e => e.RecordEntry))
                         .Any(r => r == entry)
                         ? (a, b) => object.ReferenceEquals(a, b)
-                        : (Func<RecordEntry, RecordEntry, bool>)((a, b) => a.Tei == b.Tei);
+                        : (a, b) => a.Tei == b.Tei;
 
                 // Only constraint errors are left with duplicates; Distinct is applied to the
                 // identifier errors alone.
