@@ -329,9 +329,8 @@ namespace Syranex.Ata.Validator.TagViewer {
         }
 
         private VerifyUserBankLockResult TestUserBankLocks(ValidationProgressViewModel progress, ReadAtaTagResult result, CancellationToken cts) {
-            var check = new VerifyUserBankLock(_scanner).Invoke(Epc.EpcTidData, result.TagData, result.TagProfile.BlockSize,
+            return new VerifyUserBankLock(_scanner).Invoke(Epc.EpcTidData, result.TagData, result.TagProfile.BlockSize,
                 act => progress.StatusMessage = "Checking user bank locks\n" + string.Format("{0:P0} completed", (double)act.ActionNumber / act.TotalNumberOfActions), cts);
-            return check;
         }
 
         #endregion

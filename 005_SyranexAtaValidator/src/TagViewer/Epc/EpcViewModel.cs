@@ -37,11 +37,11 @@ namespace Syranex.Ata.Validator.TagViewer.Epc
 
         public bool IsAtaCompliant => AtaEpc != null;
 
-        public string CageCode => AtaEpc?.ManagerNumber ?? null;
+        public string CageCode => AtaEpc?.ManagerNumber;
 
-        public string PartNumber => AtaEpc?.PartNumber ?? null;
+        public string PartNumber => AtaEpc?.PartNumber;
 
-        public string SerialNumber => AtaEpc?.SerialNumber ?? null;
+        public string SerialNumber => AtaEpc?.SerialNumber;
 
         public string Filter
         {
