@@ -33,7 +33,7 @@ namespace Syranex.Ata.Validator.TagViewer {
 
         private readonly IInteractionService _interactionService;
 
-        private readonly ReaderService _scanner;
+        private readonly ReaderService _readerService;
 
         private readonly AtaSpec _selectedAtaSpec;
 
@@ -55,12 +55,12 @@ namespace Syranex.Ata.Validator.TagViewer {
 
         public RfidTagViewModel(
             Spec.Data.EpcTidData epcTidData,
-            ReaderService scanner,
+            ReaderService readerService,
             IValidatorSettings settings,
             IAtaConfigService configService,
             AtaLog ataLog,
             IInteractionService interactionService) {
-            _scanner = scanner;
+            _readerService = readerService;
             _settings = settings;
             _ataLog = ataLog;
             _interactionService = interactionService;
@@ -143,7 +143,7 @@ namespace Syranex.Ata.Validator.TagViewer {
             => Epc.IsAtaCompliant && _selectedAtaSpec != null;
 
         private void OnTestBarcodeExecuted() {
-            var barcodeModalVM = new BarcodeVerificationModalViewModel(_interactionService, _settings, _scanner.Scanner, Epc, TagData,
+            var barcodeModalVM = new BarcodeVerificationModalViewModel(_interactionService, _settings, _readerService.Scanner, Epc, TagData,
                 _ataModel.ApplicationConfiguration);
             _interactionService.PushModal(barcodeModalVM);
         }
@@ -274,7 +274,7 @@ namespace Syranex.Ata.Validator.TagViewer {
         }
 
         private ReadAtaTagResult ReadTag(ValidationProgressViewModel progress, CancellationToken cts) {
-            var reader = new ReadAtaTag(_scanner, _ataModel.TagProfiles.Values);
+            var reader = new ReadAtaTag(_readerService, _ataModel.TagProfiles.Values);
             return reader.Invoke(Epc.EpcTidData, Epc.AtaEpc,
                 feedback => { progress.StatusMessage = feedback.Message; },
                 cts, true);
@@ -304,7 +304,7 @@ namespace Syranex.Ata.Validator.TagViewer {
                 if (_settings.ValidateUserBankLocking)
                     validationResults.UserBankLockingValidation = TestUserBankLocks(progress, result, cts);
 
-                var bankLockTester = new BankLockTester(_scanner);
+                var bankLockTester = new BankLockTester(_readerService);
                 validationResults.IsTidBankLocked = bankLockTester.IsTidLocked(Epc.EpcTidData);
                 validationResults.IsEpcBankLocked = bankLockTester.IsEpcLocked(Epc.EpcTidData);
                 validationResults.IsReserveBankLocked = bankLockTester.IsReserveLocked(Epc.EpcTidData);
@@ -329,7 +329,7 @@ namespace Syranex.Ata.Validator.TagViewer {
         }
 
         private VerifyUserBankLockResult TestUserBankLocks(ValidationProgressViewModel progress, ReadAtaTagResult result, CancellationToken cts) {
-            return new VerifyUserBankLock(_scanner).Invoke(Epc.EpcTidData, result.TagData, result.TagProfile.BlockSize,
+            return new VerifyUserBankLock(_readerService).Invoke(Epc.EpcTidData, result.TagData, result.TagProfile.BlockSize,
                 act => progress.StatusMessage = "Checking user bank locks\n" + string.Format("{0:P0} completed", (double)act.ActionNumber / act.TotalNumberOfActions), cts);
         }
 
