@@ -187,18 +187,18 @@ namespace Syranex.Ata.Validator.TagViewer {
 
             foreach (RecordValidationResult recordValidation in _validationResults.SpecValidation.RecordValidationResults) {
                 foreach (Spec.Data.RecordEntry tei in recordValidation.TeisWithErrors) {
-                    foreach (string v in recordValidation.GetErrors(tei).Select(error => string.Format("{0} {1}", tei.Tei, error))) {
-                        yield return v;
+                    foreach (string message in recordValidation.GetErrors(tei).Select(error => string.Format("{0} {1}", tei.Tei, error))) {
+                        yield return message;
                     }
                 }
             }
 
-            foreach (string x in Epc.Errors.Select(e => e.Message)) {
-                yield return x;
+            foreach (string message in Epc.Errors.Select(e => e.Message)) {
+                yield return message;
             }
 
-            foreach (string y in TagData.Reserve.Errors.Select(e => e.Message)) {
-                yield return y;
+            foreach (string message in TagData.Reserve.Errors.Select(e => e.Message)) {
+                yield return message;
             }
 
             if (TagData.Tid.HasLockError) {
@@ -273,16 +273,16 @@ namespace Syranex.Ata.Validator.TagViewer {
             _interactionService.PopModal();
         }
 
-        private ReadAtaTagResult ReadTag(ValidationProgressViewModel progress, CancellationToken cts) {
+        private ReadAtaTagResult ReadTag(ValidationProgressViewModel progress, CancellationToken cancellationToken) {
             var reader = new ReadAtaTag(_readerService, _ataModel.TagProfiles.Values);
             return reader.Invoke(Epc.EpcTidData, Epc.AtaEpc,
                 feedback => { progress.StatusMessage = feedback.Message; },
-                cts, true);
+                cancellationToken, true);
         }
 
-        private ReadAtaTagResult TryReadTag(ValidationProgressViewModel progress, CancellationToken cts) {
+        private ReadAtaTagResult TryReadTag(ValidationProgressViewModel progress, CancellationToken cancellationToken) {
             try {
-                return ReadTag(progress, cts);
+                return ReadTag(progress, cancellationToken);
             }
             catch (OperationCanceledException) {
                 // Cancellation is rethrown rather than reported as a read failure, so the outer
@@ -295,14 +295,14 @@ namespace Syranex.Ata.Validator.TagViewer {
             }
         }
 
-        private bool TryValidateTag(ValidationProgressViewModel progress, ReadAtaTagResult result, CancellationToken cts) {
+        private bool TryValidateTag(ValidationProgressViewModel progress, ReadAtaTagResult result, CancellationToken cancellationToken) {
             try {
                 var validationResults = new ValidationResults();
                 // Throws if no spec was selected; CanRead is what prevents that path.
                 validationResults.SpecValidation = _selectedAtaSpec.Validate(result.TagData);
 
                 if (_settings.ValidateUserBankLocking)
-                    validationResults.UserBankLockingValidation = TestUserBankLocks(progress, result, cts);
+                    validationResults.UserBankLockingValidation = TestUserBankLocks(progress, result, cancellationToken);
 
                 var bankLockTester = new BankLockTester(_readerService);
                 validationResults.IsTidBankLocked = bankLockTester.IsTidLocked(Epc.EpcTidData);
@@ -328,9 +328,9 @@ namespace Syranex.Ata.Validator.TagViewer {
             }
         }
 
-        private VerifyUserBankLockResult TestUserBankLocks(ValidationProgressViewModel progress, ReadAtaTagResult result, CancellationToken cts) {
+        private VerifyUserBankLockResult TestUserBankLocks(ValidationProgressViewModel progress, ReadAtaTagResult result, CancellationToken cancellationToken) {
             return new VerifyUserBankLock(_readerService).Invoke(Epc.EpcTidData, result.TagData, result.TagProfile.BlockSize,
-                act => progress.StatusMessage = "Checking user bank locks\n" + string.Format("{0:P0} completed", (double)act.ActionNumber / act.TotalNumberOfActions), cts);
+                act => progress.StatusMessage = "Checking user bank locks\n" + string.Format("{0:P0} completed", (double)act.ActionNumber / act.TotalNumberOfActions), cancellationToken);
         }
 
         #endregion
