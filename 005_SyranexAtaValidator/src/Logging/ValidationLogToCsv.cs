@@ -201,10 +201,10 @@ namespace Syranex.Ata.Validator.Logging
 
             var count = 0;
 
-            foreach (var firstRecordEntry in hazEntries)
+            foreach (var hazEntry in hazEntries)
             {
                 if (count <= 2)
-                    recordContents.Append(firstRecordEntry.Value + ",");
+                    recordContents.Append(hazEntry.Value + ",");
                 count++;
             }
 

@@ -165,9 +165,9 @@ namespace Syranex.Ata.Validator.ViewModels
             }
         }
 
-        private bool ShowOnlyAtaTags(object send)
+        private bool ShowOnlyAtaTags(object item)
         {
-            var t = send as RfidTagViewModel;
+            var t = item as RfidTagViewModel;
 
             if (t == null) return false;
 

@@ -120,11 +120,11 @@ namespace Syranex.Ata.Validator.TagViewer.Toc {
         private void ShowLockErrorDetails(object parameter) {
             // The details command is only acted on when its parameter is a lock-result list; any
             // other parameter is ignored.
-            if (!(parameter is IList<VerifyUserBankLock.LockTestResult> view)) {
+            if (!(parameter is IList<VerifyUserBankLock.LockTestResult> lockErrors)) {
                 return;
             }
 
-            _interactionService.PushModal(new LockErrorDetailsViewModel(_interactionService, view));
+            _interactionService.PushModal(new LockErrorDetailsViewModel(_interactionService, lockErrors));
         }
 
         /// <summary>
