@@ -52,7 +52,7 @@ namespace Syranex.Ata.Validator.ViewModels
             _ataConfigService = ataConfigService;
             _ataModel = ataConfigService.AtaModel;
             AtaSpecs.AddRange(_ataModel.AtaSpecs.Values);
-            SaveCommand = new DelegateCommand<string>(Save, CanNavigate);
+            SaveCommand = new DelegateCommand<string>(Save, CanSave);
             CancelCommand = new DelegateCommand(Cancel);
             SelectLogFileFolderCommand = new DelegateCommand(ExecuteSelectPrintToFileFolder, CanSelectPrintToFileFolder);
             SelectConfigurationFileCommand = new DelegateCommand(ExecuteSelectConfigurationFile, CanSelectConfigurationFile);
@@ -79,7 +79,7 @@ namespace Syranex.Ata.Validator.ViewModels
             {
                 _ataConfigService.SetAtaModel(_ataModel);
                 _settings.ConfigurationFile = ConfigurationFile;
-                // CanNavigate gates the command on SelectedAtaSpec being non-null, so Id is
+                // CanSave gates the command on SelectedAtaSpec being non-null, so Id is
                 // reachable when invoked through the command.
                 _settings.SelectedAtaSpecKey = SelectedAtaSpec.Id;
                 _settings.PrintToFileFolderPath = LogFileFolder;
@@ -101,7 +101,7 @@ namespace Syranex.Ata.Validator.ViewModels
             _popPageEvent.Publish(new PopPageEventArgs());
         }
 
-        private bool CanNavigate(string arg)
+        private bool CanSave(string arg)
         {
             // Save stays disabled until both a file path and a spec exist; both setters raise
             // CanExecuteChanged to refresh this.
@@ -220,7 +220,7 @@ namespace Syranex.Ata.Validator.ViewModels
 
             set
             {
-                // Setting this to null, as the reload does, disables Save through CanNavigate.
+                // Setting this to null, as the reload does, disables Save through CanSave.
                 SetProperty(ref _selectedAtaSpec, value);
                 SaveCommand.RaiseCanExecuteChanged();
             }
