@@ -101,8 +101,8 @@ namespace Syranex.Ata.Spec.Serialization
         {
             // The type byte sits right after the address: two bytes in for a short address, four
             // bytes in for a long one.
-            int csTypeIndex = useLongPointers ? 4 : 2;
-            result[csTypeIndex] = (byte)descriptor.RecordType;
+            int typeIndex = useLongPointers ? 4 : 2;
+            result[typeIndex] = (byte)descriptor.RecordType;
         }
 
         private static void SerializeRecordAddress(byte[] result, RecordDescriptor descriptor, bool useLongPointers)
@@ -130,8 +130,8 @@ namespace Syranex.Ata.Spec.Serialization
             byte flagIndex = usesLongPointers ? (byte)5 : (byte)3;
             // BitArray index 0 is the least significant bit of the byte. For example, a byte of
             // 0x03 gives corrected = true and encoding = 1.
-            BitArray csaFlags = new BitArray(new[] { data[flagIndex] });
-            return new Tuple<bool, TextEncodingType>(csaFlags[1], (TextEncodingType)(csaFlags[0] ? 1 : 0));
+            BitArray flags = new BitArray(new[] { data[flagIndex] });
+            return new Tuple<bool, TextEncodingType>(flags[1], (TextEncodingType)(flags[0] ? 1 : 0));
         }
 
         private static RecordType DeserializeRecordType(byte[] data, bool usesLongPointers)
