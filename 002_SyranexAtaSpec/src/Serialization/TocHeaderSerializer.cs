@@ -62,7 +62,7 @@ namespace Syranex.Ata.Spec.Serialization
         /// </summary>
         /// <param name="headerData"> byte array of header. </param>
         /// <exception cref="ArgumentNullException">headerData is null.</exception>
-        /// <returns>A TagMemoryHeader object.</returns>
+        /// <returns>A TocHeader object.</returns>
         public TocHeader Deserialize(byte[] headerData)
         {
             if (headerData == null) throw new ArgumentNullException(nameof(headerData));
@@ -118,7 +118,7 @@ namespace Syranex.Ata.Spec.Serialization
             result[HeaderSizeIndex] = (byte)(header.HeaderSize << 4);
 
             // Serializes the descriptor size into the lower nibble.
-            result[HeaderSizeIndex] |= (byte)(header.RecordDescriptorSize & 0xF);
+            result[RecordDescriptorSizeIndex] |= (byte)(header.RecordDescriptorSize & 0xF);
 
             // AtaMemorySize starts at index 6, so the buffer must reach at least 8 or 10 bytes
             // depending on pointer size.
@@ -168,7 +168,7 @@ namespace Syranex.Ata.Spec.Serialization
 
         private static byte DeserializeRecordDescriptorSize(byte[] headerData)
         {
-            return (byte)(headerData[HeaderSizeIndex] & 0xF);
+            return (byte)(headerData[RecordDescriptorSizeIndex] & 0xF);
         }
 
         private static void DeserializeFlags(TocHeader toc, byte[] headerData)
