@@ -116,7 +116,7 @@ namespace Syranex.Ata.Spec.Serialization
         private void SerializePayload(byte[] result, RecordData record)
         {
             // A timestamp moves the payload 4 bytes later, to index 8.
-            var payloadIndex = !record.Timestamp.HasValue ? PayloadIndex : 4 + 4;
+            var payloadIndex = !record.Timestamp.HasValue ? PayloadIndex : PayloadIndex + 4;
             var text = record.Content.AsTeiString();
             var contentBytes = record.Descriptor.TextEncoding == TextEncodingType.Ascii8Bit
                                    ? Encoding.UTF8.GetBytes(text)
@@ -170,8 +170,8 @@ namespace Syranex.Ata.Spec.Serialization
 
         private static RecordEntryList DeserializePayload(RecordDescriptor descriptor, byte[] data, bool includesTimestamp)
         {
-            var timestampIndex = includesTimestamp ? 4 : 0;
-            var startIndex = PayloadIndex + timestampIndex;
+            var timestampLength = includesTimestamp ? 4 : 0;
+            var startIndex = PayloadIndex + timestampLength;
             // Excludes the trailing two CRC bytes.
             var contentData = data.Skip(startIndex).Take(data.Length - startIndex - 2).ToArray();
             return ParsePayload(descriptor.TextEncoding, contentData);
