@@ -100,7 +100,7 @@ namespace Syranex.Ata.Spec.Model
             var index = currentData.FindIndex(e => e.Tei.Equals(hazTei));
             // Collected HAZ values go in front of the HAZ slot, oldest first. The slot itself
             // stays empty and is dropped below.
-            if (index >= 0) currentData.InsertRange(index, hazValues.Select(v => new RecordEntry("HAZ", v)));
+            if (index >= 0) currentData.InsertRange(index, hazValues.Select(v => new RecordEntry(hazTei, v)));
 
             // Drops TEIs that were never set or were set to blank.
             currentData.RemoveAll(e => string.IsNullOrWhiteSpace(e.Value));
