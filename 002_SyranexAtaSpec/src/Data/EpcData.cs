@@ -99,8 +99,7 @@ namespace Syranex.Ata.Spec.Data
             // The serial number falls back in the order SEQ, SER, UCN.
             var sn = birthRecordEntries.FirstOrDefault(x => x.Tei == "SEQ")?.Value ?? birthRecordEntries.FirstOrDefault(x => x.Tei == "SER")?.Value ?? birthRecordEntries.FirstOrDefault(x => x.Tei == "UCN")?.Value ?? string.Empty;
 
-            var epc = new EpcData(){PartNumber = pn, ManagerNumber = mfr, SerialNumber = sn};
-            return epc;
+            return new EpcData(){PartNumber = pn, ManagerNumber = mfr, SerialNumber = sn};
         }
     }
 }

@@ -29,15 +29,13 @@ namespace Syranex.Ata.Spec.Data
         /// </summary>
         public TagData Clone()
         {
-            var tag = new TagData
+            return new TagData
             {
                 Epc = Epc?.Clone(),
                 Tid = Tid?.Clone(),
                 TableOfContents = TableOfContents?.Clone(),
                 Records = Records?.Select(r => r.Clone()).ToList()
             };
-
-            return tag;
         }
     }
 }

@@ -164,8 +164,7 @@ namespace Syranex.Ata.Spec.Serialization
         private static DateTime? DeserializeTimestamp(byte[] data)
         {
             var seconds = data.ParseInt32(TimestampIndex);
-            var result = OriginTimestamp.AddSeconds(seconds);
-            return result;
+            return OriginTimestamp.AddSeconds(seconds);
         }
 
         private static RecordEntryList DeserializePayload(RecordDescriptor descriptor, byte[] data, bool includesTimestamp)

@@ -35,15 +35,13 @@ namespace Syranex.Ata.Spec.Serialization
             // The flags byte carries two unrelated values, so it is decoded once and split into
             // the two properties below.
             Tuple<bool, TextEncodingType> flags = DeserializeFlags(data, toc.UseLongPointers);
-            RecordDescriptor descriptor = new RecordDescriptor
+            return new RecordDescriptor
                                               {
                                                   RecordAddress = DeserializeRecordAddress(data, toc.UseLongPointers),
                                                   RecordType = DeserializeRecordType(data, toc.UseLongPointers),
                                                   IsCorrectedBirthRecord = flags.Item1,
                                                   TextEncoding = flags.Item2
                                               };
-
-            return descriptor;
         }
 
         /// <summary>
